@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Numbered in order from unconfigured to connected.
+/// </summary>
+public enum GPConnectionState
+{
+	STATE_UNCONFIGURED = 0,
+	STATE_DISCONNECTED = 1,
+	STATE_CONNECTING = 2,
+	STATE_CONNECTED = 3
+}

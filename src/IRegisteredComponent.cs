@@ -1,0 +1,9 @@
+using System;
+
+public interface IRegisteredComponent
+{
+    /// <summary>
+    /// Returns a Type that may differ from the implementer's own GetType().
+    /// </summary>
+    Type GetRegisteredComponentBaseClassType();
+}
