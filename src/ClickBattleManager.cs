@@ -1229,13 +1229,13 @@ public class ClickBattleManager : MonoBehaviour
     public void ForceLeaveBattleScene()
     {
         GameOperator.Instance.GoToUI = EnumUI.StageMapHUD;
-        LoadScene.Instance.LoadLevelByName(EnumScene.MainScene);
+        LoadScene.Instance.LoadLevelByName(GLOBALCONST.SceneID.MainScene);
     }
 
     public void ForceLeaveBattleSceneToParty()
     {
         GameOperator.Instance.GoToUI = EnumUI.PartyHUD;
-        LoadScene.Instance.LoadLevelByName(EnumScene.MainScene);
+        LoadScene.Instance.LoadLevelByName(GLOBALCONST.SceneID.MainScene);
     }
 
     private void FixedUpdate()

@@ -66,7 +66,7 @@ public class LeaderSkill : MonoBehaviour
 		for(int i=0; i<4; i++)
 		{
 			_leaderSkills[i]._skillID = LeaderSkillID[i];
-			_leaderSkills[i]._skillData = DataTableManager.GetSkillData( (int)LeaderSkillID[i] );
+			_leaderSkills[i]._skillData = DataTableManager.GetSkillData( LeaderSkillID[i] );
 			
 			// Table values not in eLeaderSkillType become lst_None and add nothing.
 			if( System.Enum.IsDefined(typeof(eLeaderSkillType), _leaderSkills[i]._skillData.castwhat) == true  )

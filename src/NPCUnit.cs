@@ -79,7 +79,7 @@ public class NPCUnit : AnimUnit
                 RefreshEntity();
                 return;
             }
-            else if (statusAction.State == DoActionState.Nope)//移除狀態
+            else if (statusAction.State == ActionState.Idle)//移除狀態
             {
                 statusAction = null;//Clear
             }

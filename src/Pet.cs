@@ -417,7 +417,7 @@ public class PetTeam
             return _leaderSkill.GetSkillRequireDown_Water();
         if(element == (byte)PetElementType.Fire)
             return _leaderSkill.GetSkillRequireDown_Fire();
-        if (element == (byte)PetElementType.Air)
+        if (element == (byte)PetElementType.Wind)
             return _leaderSkill.GetSkillRequireDown_Wind();
 
         return 0;

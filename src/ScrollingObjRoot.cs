@@ -125,9 +125,3 @@ public class ScrollingObjRoot : MonoBehaviour
         }
 	}
 }
-
-public enum HorizontalScrollOption
-{
-    Right,
-    Left
-}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using com.Lorvoro.PuzzleBattle;
 using LitJson;
-using Tapjoy;
 /// <summary>
 /// Drives the post-battle results screen as a chain of steps tracked in _step: player exp bar,
 /// optional level-up popup, bonus effects, treasure, friend invite, then a click to leave.

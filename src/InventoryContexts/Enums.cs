@@ -254,10 +254,11 @@ public enum SkillEffectType : byte
     Root,
     Slow,
     KnockBack,
+    DEFENSE,
+    SPEED,
 
     /// <summary>
-    /// Members added after KnockBack without a value would take 4 onward. The numbers from 4 to 26
-    /// have no names.
+    /// DEFENSE and SPEED take 4 and 5. The numbers from 6 to 26 have no names.
     /// </summary>
     DamageAllPercent = 27,
     Threat = 254,
@@ -362,6 +363,13 @@ namespace SevenZip
         void SetProgress(long inSize, long outSize);
     }
 }
+
+// Namespaces that using lines name and that hold nothing used
+namespace com.Lorvoro.Ponta.GNP { }
+namespace com.Lorvoro.PuzzleBattle.Network { }
+namespace thinkingLIB { }
+namespace Lorvoro { }
+namespace NGUIToMVVM { }
 
 namespace StayingAliveContexts
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using EZData;
 using LitJson;
-using JsonFx.Json;
 using System.Collections.Generic;
 
 using com.Lorvoro.Ponta;

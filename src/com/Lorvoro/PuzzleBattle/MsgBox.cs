@@ -23,6 +23,17 @@ namespace com.Lorvoro.PuzzleBattle
         public string DefineLabelText = string.Empty;
         public string CancelLabelText = string.Empty;
         public bool ShowItem = false;
+
+        /// <summary>
+        /// Values for Type, as ViewMessageBoxHUD reads them: 1 shows an OK button, 2 OK and Cancel,
+        /// above 2 no button. A server error is shown in the OK box.
+        /// </summary>
+        public enum TYPE
+        {
+            OK = 1,
+            OKCANCEL = 2,
+            ERROR_RECONNECT = OK,
+        }
     }
 
     /// <summary>

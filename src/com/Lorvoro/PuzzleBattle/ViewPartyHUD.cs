@@ -25,7 +25,7 @@ namespace com.Lorvoro.PuzzleBattle
 		/// </summary>
 		private int DragDropKind;
 		
-		private com.Lorvoro.PuzzleBattle.PartyData partyData = new PartyData();
+		private PartyData partyData = new PartyData();
 		
 		public List<Pet> PetList = new List<Pet>();
 		

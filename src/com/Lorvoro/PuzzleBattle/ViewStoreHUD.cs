@@ -305,7 +305,7 @@ namespace com.Lorvoro.PuzzleBattle
             {
                 if (purchase.isAndroid) TapjoyUnity.Tapjoy.TrackPurchase(purchase.GoogleProduct.SKU, purchase.GoogleProduct.priceCurrencyCode, double.Parse(purchase.GoogleProduct.priceAmountMicros) / 1000000, null);
 
-                if (purchase.GooglePurchase.state == GooglePurchaseState.Purchased)
+                if (purchase.GooglePurchase.state == GooglePurchaseState.PURCHASED)
                 {
                     APIManager.Instance.Call(APIMethod.VERIFY_GOOGLE_PLAY_SHOP, VerifySucces,
                             PlayerPrefs.GetString(PlayerPrefsMethod.USER_ID),
