@@ -9,6 +9,8 @@ public static partial class Registrations
     // Seconds that the menu clips play before their end event (ClipEvent).
     public const float StageOpenTime = 1.5f;
     public const float RouletteOpenTime = 1.5f;
+    public const float PetMergeTime = 1.5f;
+    public const float CompostTime = 1f;
 
     // UIManager sits on the NGUI root, which its views open under.
     static void BuildMainScene()
@@ -42,7 +44,16 @@ public static partial class Registrations
             v.StagePoint.gameObject.AddComponent<StageOpenEvent>().View = v;
             Clip(v.StagePoint.gameObject, "StageOpen", StageOpenTime);
         });
-        View<ViewPetLevelUpHUD>(EnumUI.PetLevelUpHUD, null);
+        View<ViewPetLevelUpHUD>(EnumUI.PetLevelUpHUD, v =>
+        {
+            v.PetMerge = Child("PetMerge", v.gameObject).AddComponent<Animator>();
+            v.PetMerge.gameObject.AddComponent<PetMergeEvent>().View = v;
+            Clip(v.PetMerge.gameObject, "PetMerge", PetMergeTime);
+            v.EffectCamera = Child("EffectCamera", v.gameObject).transform;
+            v.CompostSucsess = Effect<SuccessEvent>("CompostSucsess", v.gameObject);
+            v.CompostSucsessGreat = Effect<SuccessEvent>("CompostSucsessGreat", v.gameObject);
+            v.CompostLevelUp = Effect<LevelUpEvent>("CompostLevelUp", v.gameObject);
+        });
         View<ViewStoreHUD>(EnumUI.StoreHUD, null);
         View<ViewOptionHUD>(EnumUI.OptionHUD, v => v.input = Child("NameInput", v.gameObject).AddComponent<UIInput>());
         View<ViewFriendHUD>(EnumUI.FriendHUD, null);
@@ -115,6 +126,16 @@ public static partial class Registrations
         v.spPontaLabelPosition = new Vector2[8];
         v.NormalTicketID = 31;
         v.SpecailTicketID = 32;
+    }
+
+    // An effect of the level-up screen, hidden until ActiveCompost shows a copy; the copy's clip then ends (T gets OnFinish).
+    static GameObject Effect<T>(string name, GameObject parent) where T : MonoBehaviour
+    {
+        GameObject go = Child(name, parent);
+        go.AddComponent<T>();
+        Clip(go, null, CompostTime);
+        go.SetActive(false);
+        return go;
     }
 
     static void View<T>(EnumUI ui, Action<T> setup) where T : ViewBase

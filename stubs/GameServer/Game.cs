@@ -11,7 +11,7 @@ namespace GameServer
 {
     public class Game
     {
-        const string All = "info party pets items rewards book friends invites missions";
+        const string All = "info party pets items rewards book friends invites missions posts";
         static readonly JsonSerializerOptions Options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         static readonly string[] BuffNames = { "exp", "coin", "atk", "hp" };
 
@@ -19,6 +19,7 @@ namespace GameServer
         readonly object gate = new object();
         readonly Random random = new Random(1);
         readonly List<User> users = new List<User>();
+        readonly List<Post> posts = new List<Post>();
         // Records removed during the current call, sent once with their delete flags.
         readonly List<UserPet> gonePets = new List<UserPet>();
         readonly List<UserItem> goneItems = new List<UserItem>();
@@ -29,6 +30,7 @@ namespace GameServer
         {
             this.tables = tables;
             SeedPlayers();
+            SeedPosts();
         }
 
         static DateTime Now
@@ -278,6 +280,16 @@ namespace GameServer
                 }
                 users.Add(s);
             }
+        }
+
+        /// <summary>
+        /// Two notices for every player, open from yesterday and today for a month.
+        /// </summary>
+        void SeedPosts()
+        {
+            DateTime today = Now.Date;
+            posts.Add(new Post { Id = 1, Title = "Welcome", Content = "Win a stage on the map to open the next one.", Start = today.AddDays(-1), End = today.AddDays(30) });
+            posts.Add(new Post { Id = 2, Title = "Ponta roulette", Content = "Five tickets spin the roulette for points and prizes.", Start = today, End = today.AddDays(30) });
         }
 
         /// <summary>
@@ -1057,6 +1069,16 @@ namespace GameServer
                         break;
                     case "helpers":
                         r["friend_list"] = Arr(users.Where(x => x != u && !u.Friends.Contains(x.Id)).Take(10).Select(FriendJson));
+                        break;
+                    case "posts":
+                        r["member_post"] = Arr(posts.Where(x => x.Start <= Now && Now <= x.End).Select(x => new JsonObject
+                        {
+                            ["post_id"] = x.Id,
+                            ["post_title"] = x.Title,
+                            ["post_content"] = x.Content,
+                            ["start_time"] = Time(x.Start),
+                            ["end_time"] = Time(x.End)
+                        }));
                         break;
                     case "missions":
                         r["user_mission_complete_list_all"] = Arr(u.Missions.Select(id => new JsonObject { ["mission_id"] = id }));

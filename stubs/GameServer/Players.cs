@@ -1,4 +1,4 @@
-// Stand-in server's in-memory records of players for one run: accounts, pets, items, parties, reward box and friends.
+// Stand-in server's in-memory records of players for one run: accounts, pets, items, parties, reward box and friends; and the notices.
 using System;
 using System.Collections.Generic;
 
@@ -10,7 +10,7 @@ namespace GameServer
         public bool Seeded;
         public string Udid, Account, Password, Authkey, Name, PushId, Platform;
         public int Level = 1, Exp, Coin, Diamond, DiamondFree;
-        public int Energy, MaxEnergy = 50, EnergyBase = 300;
+        public int Energy, MaxEnergy = 5, EnergyBase = 300;
         public DateTime RecoveryTime, LastLogin;
         // Buff windows: 0 exp, 1 coin, 2 atk, 3 hp.
         public DateTime[] BuffStart = new DateTime[4], BuffEnd = new DateTime[4];
@@ -43,6 +43,13 @@ namespace GameServer
     {
         public int Id, No, Type, Master;
         public int[] Seats = new int[4];
+    }
+
+    class Post
+    {
+        public int Id;
+        public string Title, Content;
+        public DateTime Start, End;
     }
 
     class Reward

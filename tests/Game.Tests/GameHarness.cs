@@ -35,6 +35,18 @@ public sealed class GameHarness : IDisposable
         Host.LoadFirstScene();
     }
 
+    // A new player as far as the main menu: terms accepted, registered under the name.
+    public void StartRegistered(string name = "Momo")
+    {
+        Start();
+        Assert.True(InScene("LoginScene"));
+        Assert.True(RunUntil(() => Live<com.Lorvoro.PuzzleBattle.ViewWebViewHUD>() != null));
+        Tap("DefineClick");
+        Set("UserName", name);
+        Tap("RegisterClick");
+        Assert.True(RunUntil(() => Live<com.Lorvoro.PuzzleBattle.ViewPrimaryHUD>() != null));
+    }
+
     public bool RunUntil(Func<bool> condition, float seconds = 30f)
     {
         return Commands.RunUntil(condition, seconds);

@@ -95,15 +95,6 @@ namespace com.Lorvoro.PuzzleBattle
         public void DrawCardClick(DrawCardItem item)
         {
             Debug.Log("DrawCardClick");
-            if (!MsgManager.Instance.NotMsgBox)
-            {
-                return;
-            }
-            if (UIManager.Instance._NowUseUI != EnumUI.DrawCardHUD)
-            {
-                return;
-            }
-
             drawCardItem = item;
             APIManager.Instance.Call(APIMethod.DRAW_CARD, DrawCardSuccess,
                 PlayerPrefs.GetString(PlayerPrefsMethod.USER_ID),

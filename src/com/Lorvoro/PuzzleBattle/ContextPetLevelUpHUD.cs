@@ -1139,10 +1139,17 @@ namespace com.Lorvoro.PuzzleBattle
 			if (View != null)
 			{				
 				// Steps through the sort types and goes back to 0 after ByTime, which must stay
-				// the last value. The list reload ignores the element filter in NowKind.
+				// the last value.
 				petSortType = (petSortType == PetSortTpye.ByTime) ? (PetSortTpye)0 : petSortType + 1;
 				
-				View.PetList = DatabaseManager.playerData.GetPetList();
+				if (NowKind == -1)
+				{
+					View.PetList = DatabaseManager.playerData.GetPetList();
+				}
+				else
+				{
+					View.PetList = DatabaseManager.playerData.GetPetList(NowKind);
+				}
 				
 				PetSortCompare.Sort(View.PetList, petSortType);
 				

@@ -224,6 +224,23 @@ namespace com.Lorvoro.PuzzleBattle
         }
 
         /// <summary>
+        /// Back to the main screen, as the other full screens go back.
+        /// </summary>
+        public void ReturnClick()
+        {
+            Debug.Log("ReturnClick");
+            if (!MsgManager.Instance.NotMsgBox)
+            {
+                return;
+            }
+            if (UIManager.Instance._NowUseUI != EnumUI.StageMapHUD)
+            {
+                return;
+            }
+            UIManager.Instance.ShowUI(EnumUI.PrimaryHUD, true);
+        }
+
+        /// <summary>
         /// The roulettes' prize tables follow the completed missions; ViewPontaRouletteHUD reads
         /// them from these keys.
         /// </summary>
@@ -266,10 +283,13 @@ namespace com.Lorvoro.PuzzleBattle
         /// <summary>
         /// ClickBattleManager reads the battle from CurrentBattleInfo, and sends last_mission_id
         /// back with the result. The items are those the player chose to bring (user_use_item).
+        /// The helper is the first of those the server offers (friend_list, synced with the
+        /// mission list), as no screen in the game picks one.
         /// </summary>
         private void MissionCheckEnergySuccess(JSONObject data)
         {
             PlayerPrefs.SetInt(PlayerPrefsMethod.LAST_MISSION_ID, ClickStageID);
+            DatabaseManager.playerData.BattleFriend = DatabaseManager.playerData.GetRandomList()[0];
 
             BattleInfo battleInfo = new BattleInfo((ushort)ClickStageID, DatabaseManager.playerData.GetParty(), DatabaseManager.playerData.BattleFriend);
             battleInfo.SetBattleItem(PlayerPrefs.GetString(PlayerPrefsMethod.USER_USE_ITEM));

@@ -310,19 +310,15 @@ namespace com.Lorvoro.PuzzleBattle
 			{
 				Item Item = DatabaseManager.playerData.GetItem(SpecailTicketID);
 
-				if (Item != null) 
-				{
-					Context.TotalTickets = Item.user_item_num;
-				}
+				// The last tickets spent leave no item record: none left.
+				Context.TotalTickets = Item != null ? Item.user_item_num : 0;
 			} 
 			else 
 			{
 				Item Item = DatabaseManager.playerData.GetItem(NormalTicketID);
 
-				if (Item != null) 
-				{
-					Context.TotalTickets = Item.user_item_num;
-				}
+				// The last tickets spent leave no item record: none left.
+				Context.TotalTickets = Item != null ? Item.user_item_num : 0;
 			}
 		}
 		
