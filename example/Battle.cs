@@ -69,16 +69,16 @@ public static class Battle
         UIRoot root = uiRoot.AddComponent<UIRoot>();
         uiRoot.transform.position = new Vector3(0f, -100f, 0f);
         uiRoot.transform.localScale = Vector3.one * (2f / root.manualHeight);
-        GameObject hudCamera = Child(uiRoot, "Camera", Vector3.zero);
+        GameObject hudCamera = Child(uiRoot, "Camera");
         hudCamera.tag = "HUDCamera";
         hudCamera.AddComponent<Camera>().orthographicSize = 1f;
         hudCamera.AddComponent<UICamera>();
-        Child(uiRoot, "EventMask", Vector3.zero).tag = "EventMask";
-        Child(uiRoot, "FerverMask", Vector3.zero).tag = "FerverMask";
+        Child(uiRoot, "EventMask").tag = "EventMask";
+        Child(uiRoot, "FerverMask").tag = "FerverMask";
 
         // The manager is not a root: the pools it adds to its object keep only roots over a scene load, and the manager
         // and its UnitManager go with the battle scene (ClickBattleManager.OnDestroy).
-        GameObject manager = Child(new GameObject("Battle"), "ClickBattleManager", Vector3.zero);
+        GameObject manager = Child(new GameObject("Battle"), "ClickBattleManager");
         manager.tag = "ClickBattleManager";
         ClickBattleManager battle = manager.AddComponent<ClickBattleManager>();
         battle._UIRoot = root;
@@ -98,43 +98,42 @@ public static class Battle
         hud.tag = "ClickBattleUI";
         UI_Battle_Function function = hud.AddComponent<UI_Battle_Function>();
         ClickBattleUI ui = hud.AddComponent<ClickBattleUI>();
-        ui._bgSprite = Child(hud, "Background", Vector3.zero).AddComponent<UI2DSprite>();
+        ui._bgSprite = Child(hud, "Background").AddComponent<UI2DSprite>();
 
-        UISlider hpBar = Child(hud, "HPBar", new Vector3(0f, 330f, 0f)).AddComponent<UISlider>();
-        hpBar.foregroundWidget = Child(hpBar.gameObject, "Foreground", Vector3.zero).AddComponent<UISprite>();
+        UISlider hpBar = Child(hud, "HPBar").AddComponent<UISlider>();
+        hpBar.foregroundWidget = Child(hpBar.gameObject, "Foreground").AddComponent<UISprite>();
         function.HPBar = hpBar;
         Set(function, "wallText", Label(hud, "WallValue"));
         Set(function, "RestEnemy", Label(hud, "RestEnemy"));
-        Set(function, "WinEffect", Child(hud, "WinEffect", Vector3.zero));
-        Set(function, "LoseEffect", Child(hud, "LoseEffect", Vector3.zero));
+        Set(function, "WinEffect", Child(hud, "WinEffect"));
+        Set(function, "LoseEffect", Child(hud, "LoseEffect"));
 
         ui.playerSkillIcons = new BattleSkillIcon[4];
         for (int i = 0; i < 4; i++)
         {
-            GameObject icon = Child(hud, "SkillIcon" + i, new Vector3(-300f, 200f - 100f * i, 0f));
+            GameObject icon = Child(hud, "SkillIcon" + i);
             icon.AddComponent<UISprite>();
             ui.playerSkillIcons[i] = icon.AddComponent<BattleSkillIcon>();
             ui.playerSkillIcons[i]._cubeType = (eElementCubeType)i;
         }
-        GameObject step = Child(hud, "AutoStep", new Vector3(300f, 250f, 0f));
+        GameObject step = Child(hud, "AutoStep");
         ui._autoCoolDownSprite = step.AddComponent<UISprite>();
-        ui._autoCoolDownLabel = Label(step, "Count");
         Button(step, ui, "ClickAutoPlayByStep");
-        GameObject auto = Child(hud, "Auto", new Vector3(300f, 150f, 0f));
-        ui._autoFullSpriteBackground = Child(auto, "On", Vector3.zero).AddComponent<UISprite>();
-        Button(auto, ui, "SetAutoPlay");
-        ui._pauseBtn = Button(Child(hud, "Pause", new Vector3(300f, 330f, 0f)), ui, "PauseClick");
+        Button(Child(hud, "Auto"), ui, "SetAutoPlay");
+        ui._pauseBtn = Button(Child(hud, "Pause"), ui, "PauseClick");
 
         // The board, centred where ClickBattleManager.CalculateWorldPositionFromCenter expects it. Under each line a
         // bottom wall stops the first cube in the bottom slot, as a cube's own wall stops the next one above it.
-        GameObject board = Child(hud, "CubeController", new Vector3(76f, -28f, 0f));
+        GameObject board = Child(hud, "CubeController");
+        board.transform.localPosition = new Vector3(76f, -28f, 0f);
         board.tag = "CubeController";
         ui._cubeController = board.AddComponent<CubeController>();
         for (int line = 0; line < BattleSetting.BrickColumnCount; line++)
         {
             float x = (line - (BattleSetting.BrickColumnCount - 1) / 2f) * Cell;
             float y = -(BattleSetting.BrickRowCount + 1) / 2f * Cell;
-            GameObject bottom = Child(board, "Line" + line, new Vector3(x, y, 0f));
+            GameObject bottom = Child(board, "Line" + line);
+            bottom.transform.localPosition = new Vector3(x, y, 0f);
             WallTrigger(bottom).tag = "BottomWall";
         }
         return hud;
@@ -146,44 +145,37 @@ public static class Battle
         GameObject go = new GameObject("BattleHUDManager");
         go.tag = "BattleHUDManager";
         HUDManager hud = go.AddComponent<HUDManager>();
-        hud._countDownGO = Child(go, "CountDown", Vector3.zero);
+        hud._countDownGO = Child(go, "CountDown");
 
-        GameObject leave = Child(go, "LeaveBattle", Vector3.zero);
+        GameObject leave = Child(go, "LeaveBattle");
         hud._leaveBattle = leave.AddComponent<UIWidget>();
-        TweenScale leaveTween = Tween<TweenScale>(leave, hud, "FinishTween");
-        leaveTween.from = Vector3.zero;
-        leaveTween.duration = 0.2f;
-        Button(Child(leave, "Resume", new Vector3(0f, 50f, 0f)), hud, "ResumeClick");
-        Button(Child(leave, "Exit", new Vector3(0f, -50f, 0f)), hud, "ExitBattle");
+        Tween<TweenScale>(leave, hud, "FinishTween");
+        Button(Child(leave, "Resume"), hud, "ResumeClick");
+        Button(Child(leave, "Exit"), hud, "ExitBattle");
 
-        GameObject items = Child(go, "Items", new Vector3(0f, -380f, 0f));
+        GameObject items = Child(go, "Items");
         hud._itemHpRecover = Item(items, 0, hud, "HPRecoverOn");
         hud._itemSteelOn = Item(items, 1, hud, "SteelWallOn");
         hud._itemCubeChangeType = Item(items, 2, hud, "ChangeCubeTypeOn");
         hud._itemComboExtend = Item(items, 3, hud, "ComboTimeExtendOn");
 
-        FeverMode fever = Child(go, "FeverMode", Vector3.zero).AddComponent<FeverMode>();
-        fever._feverGame = Child(fever.gameObject, "FeverGame", Vector3.zero);
-        fever._feverTouch = Child(fever.gameObject, "FeverTouch", Vector3.zero).AddComponent<UIWidget>();
+        FeverMode fever = Child(go, "FeverMode").AddComponent<FeverMode>();
+        fever._feverGame = Child(fever.gameObject, "FeverGame");
 
-        GameObject box = Child(go, "Treasurebox", Vector3.zero);
+        GameObject box = Child(go, "Treasurebox");
         Treasurebox treasure = box.AddComponent<Treasurebox>();
-        TweenScale boxTween = Tween<TweenScale>(box, treasure, "AppearTweenDone");
-        boxTween.from = Vector3.zero;
-        boxTween.duration = 0.3f;
-        treasure._box = Child(box, "Box", Vector3.zero);
-        treasure._box.AddComponent<Animator>();
+        Tween<TweenScale>(box, treasure, "AppearTweenDone");
         treasure._treasureGain = Award(box, "Gain");
         Button(box, treasure, "OnGainClick");
         hud._treasurebox = treasure;
 
-        GameObject ask = Child(go, "AskFriend", Vector3.zero);
+        GameObject ask = Child(go, "AskFriend");
         hud._askFriend = ask.AddComponent<AskFriend>();
-        Tween<TweenScale>(ask, null, null).from = Vector3.zero;
+        Tween<TweenScale>(ask, null, null);
         hud._askFriend._friendName = Label(ask, "FriendName");
         hud._askFriend._friendLv = Label(ask, "FriendLv");
-        Button(Child(ask, "Accept", new Vector3(-100f, -100f, 0f)), hud, "AskFriendAccept");
-        Button(Child(ask, "Cancel", new Vector3(100f, -100f, 0f)), hud, "AskFriendCancel");
+        Button(Child(ask, "Accept"), hud, "AskFriendAccept");
+        Button(Child(ask, "Cancel"), hud, "AskFriendCancel");
         return go;
     }
 
@@ -192,11 +184,11 @@ public static class Battle
     {
         GameObject go = new GameObject("SettleUI");
         UI_Settle_Function settle = go.AddComponent<UI_Settle_Function>();
-        GameObject panel = Child(go, "Panel", Vector3.zero);
+        GameObject panel = Child(go, "Panel");
         Set(settle, "SettlePannelMoveIn", Tween<TweenPosition>(panel, null, null));
         Set(settle, "Level", Label(panel, "Level"));
         Set(settle, "RewardCoin", Label(panel, "RewardCoin"));
-        Set(settle, "RewardCoinIcon", Child(panel, "RewardCoinIcon", Vector3.zero).AddComponent<UISprite>());
+        Set(settle, "RewardCoinIcon", Child(panel, "RewardCoinIcon").AddComponent<UISprite>());
         Set(settle, "_playerProgressBar", ExpBar(panel, "PlayerExp", settle, "PlayerExpTweenEnd"));
 
         GameObject[] titles = new GameObject[4];
@@ -205,14 +197,14 @@ public static class Battle
         UI2DSprite[] pets = new UI2DSprite[4];
         for (int i = 0; i < 4; i++)
         {
-            GameObject pet = Child(panel, "Pet" + i, new Vector3(-300f + 150f * i, -100f, 0f));
+            GameObject pet = Child(panel, "Pet" + i);
             pets[i] = pet.AddComponent<UI2DSprite>();
-            titles[i] = Child(pet, "Exp", Vector3.zero);
+            titles[i] = Child(pet, "Exp");
             Label(titles[i], "Value").gameObject.AddComponent<ExpIncreasLabel>();
             levels[i] = Label(pet, "PetLevel");
             bars[i] = ExpBar(pet, "ExpBar", settle, "OnPet" + (i + 1) + "LevelIncrease");
         }
-        GameObject partner = Child(panel, "Partner", new Vector3(300f, -100f, 0f));
+        GameObject partner = Child(panel, "Partner");
         levels[4] = Label(partner, "PetLevel");
         Set(settle, "EXPTitles", titles);
         Set(settle, "PetLevelLabels", levels);
@@ -222,10 +214,10 @@ public static class Battle
         Set(settle, "_petElementStyles", new PetElementStyle[5]);
         Set(settle, "_extraAward", Award(panel, "ExtraAward"));
         Set(settle, "_FriendAward", Award(panel, "FriendAward"));
-        Set(settle, "_finger", Child(panel, "Finger", Vector3.zero));
-        Button(Child(panel, "Party", new Vector3(300f, -300f, 0f)), settle, "ButtonClickLeaveBattleToParty");
+        Set(settle, "_finger", Child(panel, "Finger"));
+        Button(Child(panel, "Party"), settle, "ButtonClickLeaveBattleToParty");
 
-        GameObject levelUp = Child(go, "LevelUp", Vector3.zero);
+        GameObject levelUp = Child(go, "LevelUp");
         PlayerLevelUpSettle popup = levelUp.AddComponent<PlayerLevelUpSettle>();
         popup._labelLevel = Label(levelUp, "NewLevel");
         popup._labelDiamondValue = Label(levelUp, "Diamond");
@@ -249,12 +241,12 @@ public static class Battle
         tween.onFinished.Add(new EventDelegate(cube, "DoneSwitch"));
         WallTrigger wall = WallTrigger(go);
 
-        GameObject detect = Child(go, "DetectBoundary", Vector3.zero);
+        GameObject detect = Child(go, "DetectBoundary");
         detect.AddComponent<BoxCollider2D>().size = new Vector2(4f * Cell, 10f);
         detect.AddComponent<BoxCollider2D>().size = new Vector2(10f, 4f * Cell);
         cube._detectBoundary = detect.AddComponent<DetectBoundary>();
 
-        GameObject sprite = Child(go, "Sprite", Vector3.zero);
+        GameObject sprite = Child(go, "Sprite");
         sprite.AddComponent<UISprite>().spriteName = name;
         CircleCollider2D touch = sprite.AddComponent<CircleCollider2D>();
         touch.radius = 20f;
@@ -268,7 +260,8 @@ public static class Battle
     // Half a cell above its parent: what touches it stops a cell above the parent.
     static WallTrigger WallTrigger(GameObject parent)
     {
-        GameObject go = Child(parent, "WallTrigger", new Vector3(0f, Cell / 2f, 0f));
+        GameObject go = Child(parent, "WallTrigger");
+        go.transform.localPosition = new Vector3(0f, Cell / 2f, 0f);
         BoxCollider2D box = go.AddComponent<BoxCollider2D>();
         box.size = new Vector2(40f, 10f);
         box.isTrigger = true;
@@ -287,7 +280,8 @@ public static class Battle
         body.offset = new Vector2(0f, 1f);
         go.AddComponent<UnitTriggerReceiver>();
         go.AddComponent<UpdateEnemyRenderLayer>();
-        GameObject hit = Child(go, "Hit", new Vector3(0f, 1f, 0f));
+        GameObject hit = Child(go, "Hit");
+        hit.transform.localPosition = new Vector3(0f, 1f, 0f);
         hit.tag = "Enemy";
         BoxCollider box = hit.AddComponent<BoxCollider>();
         box.size = new Vector3(2f, 2f, 2f);
@@ -305,7 +299,7 @@ public static class Battle
 
     static void Body(GameObject parent, bool pet)
     {
-        GameObject body = Child(parent, "Body", Vector3.zero);
+        GameObject body = Child(parent, "Body");
         body.AddComponent<SpriteRenderer>();
         body.AddComponent<Animator>();
         body.AddComponent<UnitClips>().Pet = pet;
@@ -325,7 +319,7 @@ public static class Battle
     static GameObject SkillEffect(string name)
     {
         GameObject go = new GameObject(name);
-        GameObject trigger = Child(go, "Trigger", Vector3.zero);
+        GameObject trigger = Child(go, "Trigger");
         trigger.AddComponent<Rigidbody>().isKinematic = true;
         BoxCollider box = trigger.AddComponent<BoxCollider>();
         box.size = new Vector3(4f, 4f, 20f);
@@ -344,7 +338,7 @@ public static class Battle
 
     static BattleItem Item(GameObject parent, int slot, HUDManager hud, string method)
     {
-        GameObject go = Child(parent, "Item" + slot, new Vector3(-150f + 100f * slot, 0f, 0f));
+        GameObject go = Child(parent, "Item" + slot);
         BattleItem item = go.AddComponent<BattleItem>();
         item.ItemNumber = Label(go, "Number");
         Button(go, hud, method);
@@ -354,7 +348,7 @@ public static class Battle
     // An award shown when the settle steps reach it.
     static TreasureContent Award(GameObject parent, string name)
     {
-        GameObject go = Child(parent, name, Vector3.zero);
+        GameObject go = Child(parent, name);
         go.SetActive(false);
         TreasureContent award = go.AddComponent<TreasureContent>();
         award._labelValue = Label(go, "Value");
@@ -364,24 +358,24 @@ public static class Battle
     // A bar whose tween ends at the settle step of the given method.
     static PlayerProgressBar ExpBar(GameObject parent, string name, MonoBehaviour target, string method)
     {
-        GameObject go = Child(parent, name, Vector3.zero);
+        GameObject go = Child(parent, name);
         go.AddComponent<UIProgressBar>().value = 0f;
         Tween<TweenProgressBar>(go, target, method);
         return go.AddComponent<PlayerProgressBar>();
     }
 
-    static GameObject Child(GameObject parent, string name, Vector3 localPosition)
+    static GameObject Child(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);
         go.transform.parent = parent.transform;
-        go.transform.localPosition = localPosition;
+        go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;
         return go;
     }
 
     static UILabel Label(GameObject parent, string name)
     {
-        return Child(parent, name, Vector3.zero).AddComponent<UILabel>();
+        return Child(parent, name).AddComponent<UILabel>();
     }
 
     static UIButton Button(GameObject go, MonoBehaviour target, string method)

@@ -139,6 +139,20 @@ public static class Commands
             sb.Append("[").Append(screen.name).Append("]\n");
             Dump(screen.GetContext(), "  ", sb, 0);
         }
+        // The screens with no bound values (the battle's, the settle screen): the texts of their labels.
+        foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
+        {
+            string path = label.name;
+            Transform parent = label.transform.parent;
+            for (; parent != null && parent.GetComponent<NguiRootContext>() == null; parent = parent.parent)
+            {
+                path = parent.name + "/" + path;
+            }
+            if (parent == null && label.gameObject.activeInHierarchy && !string.IsNullOrEmpty(label.text))
+            {
+                sb.Append(path).Append(" = ").Append(label.text).Append('\n');
+            }
+        }
         return sb.ToString();
     }
 

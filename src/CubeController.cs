@@ -206,16 +206,6 @@ public class CubeController : MonoBehaviour
 	/// </summary>
 	void DropCubes()
 	{
-		// A cube that fell past the bottom of the board is gone; its line gets a new one.
-		foreach (ElementCube cube in _cubes.ToArray())
-		{
-			if (cube.transform.localPosition.y < SlotY(-1))
-			{
-				_cubes.Remove(cube);
-				Destroy(cube.gameObject);
-			}
-		}
-
 		for (int i = 0; i < _spawnInfos.Length; i++)
 		{
 			int count = 0;

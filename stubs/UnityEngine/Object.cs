@@ -105,12 +105,13 @@ namespace UnityEngine
             Engine.DestroyNow(obj);
         }
 
+        // Only a root object is kept; a child goes with its root, as in Unity.
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
-            if (go != null)
+            if (go != null && (object)go.transform.parent == null)
             {
-                go.transform.root.gameObject.m_KeepOnLoad = true;
+                go.m_KeepOnLoad = true;
             }
         }
 

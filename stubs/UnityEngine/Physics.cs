@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: simple physics (gravity and velocity, trigger overlaps of boxes and circles).
+// Part of the stand-in for the Unity engine: simple physics (gravity and velocity, a falling body resting on a solid collider below it, trigger overlaps of boxes and circles).
 using System;
 using System.Collections.Generic;
 
@@ -215,6 +215,57 @@ namespace UnityEngine
             return x.min.x < y.max.x && y.min.x < x.max.x && x.min.y < y.max.y && y.min.y < x.max.y && x.min.z <= y.max.z && y.min.z <= x.max.z;
         }
 
+        // How far a falls through b: the lift that puts a back on top of b (0 when a is not above and on b).
+        static float Depth(Collider2D a, Collider2D b)
+        {
+            Vector2 amin, amax, bmin, bmax;
+            a.Box(out amin, out amax);
+            b.Box(out bmin, out bmax);
+            if ((amin.y + amax.y) <= (bmin.y + bmax.y) || !Overlap(a, b))
+            {
+                return 0f;
+            }
+            CircleCollider2D ca = a as CircleCollider2D;
+            CircleCollider2D cb = b as CircleCollider2D;
+            if (ca != null || cb != null)
+            {
+                // The circle's centre against the other's nearest point across, or the other circle's centre.
+                CircleCollider2D circle = ca ?? cb;
+                float r = ca != null && cb != null ? ca.WorldRadius + cb.WorldRadius : circle.WorldRadius;
+                Vector2 c = circle.WorldCenter;
+                Vector2 o = ca != null && cb != null ? cb.WorldCenter : ca != null ? new Vector2(Mathf.Clamp(c.x, bmin.x, bmax.x), bmax.y) : new Vector2(Mathf.Clamp(c.x, amin.x, amax.x), amin.y);
+                float dx = c.x - o.x;
+                float rise = (float)Math.Sqrt(Math.Max(0f, r * r - dx * dx));
+                return ca != null ? o.y + rise - c.y : c.y + rise - o.y;
+            }
+            return bmax.y - amin.y;
+        }
+
+        // A body falling onto a solid (non-trigger) collider of another body, or of none, stops on it, as the lowest first.
+        static void Rest(List<Collider2D> colliders)
+        {
+            List<Collider2D> solid = colliders.FindAll(c => !c.isTrigger);
+            solid.Sort((a, b) => a.transform.position.y.CompareTo(b.transform.position.y));
+            foreach (Collider2D a in solid)
+            {
+                Rigidbody2D rb = a.attachedRigidbody;
+                if (rb == null || rb.isKinematic || rb.m_Sleeping || rb.velocity.y >= 0f)
+                {
+                    continue;
+                }
+                foreach (Collider2D b in solid)
+                {
+                    Rigidbody2D other = b.attachedRigidbody;
+                    float lift = other != rb ? Depth(a, b) : 0f;
+                    if (lift > 0f)
+                    {
+                        rb.transform.position += new Vector3(0f, lift, 0f);
+                        rb.velocity = new Vector2(rb.velocity.x, other != null && !other.m_Sleeping ? Math.Min(0f, other.velocity.y) : 0f);
+                    }
+                }
+            }
+        }
+
         // Moves the bodies, then sends the trigger messages of the overlaps that began, go on or ended.
         internal static void Step(float dt)
         {
@@ -248,6 +299,7 @@ namespace UnityEngine
                     }
                 }
             }
+            Rest(colliders);
             Dictionary<long, object[]> now = new Dictionary<long, object[]>();
             for (int i = 0; i < colliders.Count; i++)
             {

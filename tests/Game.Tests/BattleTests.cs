@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Linq;
+using com.Lorvoro.PuzzleBattle;
+using UnityEngine;
+using Xunit;
+
+// A new player's battles as the example plays them: from the stage map, stage 1 won with the auto-play button, then
+// lost through the leave menu, each to the settle screen and back to the stage map.
+public class BattleTests
+{
+    [Fact]
+    public void AStageIsWonThenLostFromTheStageMapToTheSettleScreenAndBack()
+    {
+        using (GameHarness game = new GameHarness())
+        {
+            game.StartRegistered("Rin");
+            game.Tap("QuestClick");
+            Assert.Equal(1, GameHarness.Live<ViewStageMapHUD>().Context.Backpack.Count);
+
+            // The stage from the tables: the party's pets and the helper on the field, the waves' enemies to come.
+            game.Tap("Backpack.0.OnClick");
+            Assert.True(game.InScene("ClickBattle"));
+            BattleInfo battle = DatabaseManager.playerData.CurrentBattleInfo;
+            ClickBattleManager manager = GameHarness.Live<ClickBattleManager>();
+            Commands.Run(4f);
+            foreach (Pet pet in battle.teamPet.Take(4))
+            {
+                Assert.NotNull(GameObject.Find(pet.PetTextureName));
+            }
+            Assert.NotNull(GameObject.Find(battle.GetBattleFriendPetName()));
+            Assert.Equal(DataTableManager.GetStageWaves(1).Sum(wave => wave.EnemyAmountTotal), manager.RestEnemyAmount);
+            Assert.Equal(manager.WallMaxDurability.ToString(), Text("WallValue"));
+
+            // Won by auto-play: each pet's shot carries the formula's damage for the cubes of the match it answers (a
+            // second earlier) and the combo at the shot.
+            game.Tap("Item0");
+            Assert.Contains("Request: use_user_item", game.Log.ToString());
+            Assert.Equal(2, GameObject.Find("Item0").GetComponent<BattleItem>().ItemCount);
+            CubeController board = GameHarness.Live<CubeController>();
+            List<KeyValuePair<float, AttackInfo>> matches = new List<KeyValuePair<float, AttackInfo>>();
+            board.ComboCountUpdate += attack => matches.Add(new KeyValuePair<float, AttackInfo>(Time.time, attack));
+            HashSet<ProjectileAttack> flying = new HashSet<ProjectileAttack>();
+            List<int> combos = new List<int>();
+            game.Tap("Auto");
+            Assert.True(game.RunUntil(() =>
+            {
+                foreach (ProjectileAttack shot in Object.FindObjectsOfType(typeof(ProjectileAttack)).Cast<ProjectileAttack>().Where(p => p.enabled && p.gameObject.activeInHierarchy && flying.Add(p)))
+                {
+                    List<AttackInfo> answered = matches.Where(m => Mathf.Abs(Time.time - 1f - m.Key) < 0.03f).Select(m => m.Value).ToList();
+                    if (answered.Count == 1 && !matches.Any(m => m.Key == Time.time))
+                    {
+                        int combo, cubes;
+                        eElementCubeType type;
+                        answered[0].Get(out combo, out type, out cubes);
+                        Pet pet = battle.teamPet[(int)type];
+                        Assert.StartsWith(pet.ProjectilePrefab, shot.name);
+                        int power = Mathf.RoundToInt(pet.GetAttackPower() * GameHarness.Live<LeaderSkill>().CheckAttackUp_RemoveCubeXNumberAddYRate(cubes));
+                        Assert.Equal(BattleSetting.AttackPowerFormula_WithBrickCount(power, cubes, board.ComboCount), shot.DMGInfo.value);
+                        combos.Add(board.ComboCount);
+                    }
+                }
+                flying.RemoveWhere(p => p == null || !p.enabled);
+                return GameHarness.Live<UI_Settle_Function>() != null;
+            }, 120f));
+            Assert.Contains(combos, combo => combo >= BattleConst.ComboActivateLevel[0]);
+
+            // The settle screen: the stage's coins, its exp reaching level 2 (the popup with LV_C's diamond), the pets'
+            // exp, then the treasure of the server's reply and the invite of the helper, who is not a friend yet.
+            StagePoint stage = DataTableManager.GetStageData(1);
+            Assert.Equal(eBattleState.Win, battle.CurrentState);
+            Assert.Equal(stage.AwardGold.ToString(), Text("RewardCoin"));
+            Assert.True(game.RunUntil(() => GameObject.Find("LevelUp") != null));
+            Assert.Equal("2", Text("Level"));
+            Assert.Equal("+" + DataTableManager.GetLVData(2).Value, Text("Diamond"));
+            Assert.All(Object.FindObjectsOfType(typeof(ExpIncreasLabel)), exp => Assert.Equal("+ " + (stage.AwardPetEXP + stage.ExtraExp), ((ExpIncreasLabel)exp).GetComponent<UILabel>().text));
+            JSONObject award = LastReply(game, "mission_check_reward").GetField("user_award");
+            HUDManager hud = GameHarness.Live<HUDManager>();
+            Assert.Equal((int)award.GetField("Type").n, hud.AwardType);
+            Assert.Equal((int)award.GetField("Award_Value").n, hud.AwardValue);
+            game.Tap("LevelUp");
+            Assert.True(game.RunUntil(() => GameObject.Find("Treasurebox/Gain") != null));
+            game.Tap("Treasurebox");
+            Assert.True(game.RunUntil(() => GameObject.Find("AskFriend") != null));
+            Assert.Equal(battle.GetBattleFriend().FriendName, Text("FriendName"));
+            Assert.False(DatabaseManager.Instance.IsFriend(battle.GetBattleFriendID()));
+            game.Tap("Accept");
+            Assert.Contains("Request: add_user_friend_list", game.Log.ToString());
+            game.Tap("DefineClick");
+            Assert.True(game.RunUntil(() => GameObject.Find("Finger") != null));
+            game.Tap("SettleUI(Clone)");
+            Assert.True(game.InScene("MainScene"));
+            Assert.True(game.RunUntil(() => GameHarness.Live<ViewStageMapHUD>() != null && GameHarness.Live<ViewStageMapHUD>().Context.Backpack.Count == 2));
+
+            // Lost through the leave menu: no coins, a tenth of the pets' exp, no treasure, and no mission recorded.
+            game.Tap("Backpack.0.OnClick");
+            Assert.True(game.InScene("ClickBattle"));
+            Commands.Run(5f);
+            game.Tap("Pause");
+            Assert.NotNull(GameObject.Find("LeaveBattle"));
+            game.Tap("Exit");
+            Assert.True(game.RunUntil(() => GameHarness.Live<UI_Settle_Function>() != null));
+            Assert.Equal(eBattleState.Lose, DatabaseManager.playerData.CurrentBattleInfo.CurrentState);
+            Assert.Null(GameObject.Find("RewardCoin"));
+            Assert.True(game.RunUntil(() => GameObject.Find("Finger") != null));
+            Assert.All(Object.FindObjectsOfType(typeof(ExpIncreasLabel)), exp => Assert.Equal("+ " + Mathf.RoundToInt(stage.AwardPetEXP * 0.1f), ((ExpIncreasLabel)exp).GetComponent<UILabel>().text));
+            Assert.Null(LastReply(game, "mission_check_reward").GetField("user_award"));
+            Assert.Null(GameObject.Find("Treasurebox"));
+            game.Tap("SettleUI(Clone)");
+            Assert.True(game.InScene("MainScene"));
+            Assert.True(game.RunUntil(() => GameHarness.Live<ViewStageMapHUD>() != null && GameHarness.Live<ViewStageMapHUD>().Context.Backpack.Count == 2));
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    static string Text(string label)
+    {
+        return GameObject.Find(label).GetComponent<UILabel>().text;
+    }
+
+    // The server's reply to the last call of the method, as APIManager logs it.
+    static JSONObject LastReply(GameHarness game, string method)
+    {
+        string log = game.Log.ToString();
+        string reply = log.Substring(log.LastIndexOf("Request: " + method)).Split('\n').First(line => line.StartsWith("APIManager Response: "));
+        return new JSONObject(reply.Substring("APIManager Response: ".Length), false);
+    }
+}
