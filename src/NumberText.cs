@@ -1,20 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A whole number kept with the UILabel of the same object that shows it.
+/// A whole number kept with the UILabel of the same object that shows it, as NumberUI does.
 /// </summary>
-[RequireComponent(typeof(UILabel))]
-public class NumberText : MonoBehaviour
+public class NumberText : NumberUI
 {
-    int mValue;
-
-    public int Value
-    {
-        get { return mValue; }
-        set
-        {
-            mValue = value;
-            GetComponent<UILabel>().text = value.ToString();
-        }
-    }
 }
