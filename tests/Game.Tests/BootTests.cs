@@ -75,9 +75,43 @@ public class BootTests
         }
     }
 
+    // A registered player's account and password, taken over on a new player's folder; an empty account is refused.
+    [Fact]
+    public void TheAccountTransferTakesARegisteredPlayerToANewFolder()
+    {
+        using (GameHarness game = new GameHarness())
+        {
+            game.StartRegistered("Momo");
+            string account = PlayerPrefs.GetString(PlayerPrefsMethod.USER_ACCOUNT), password = PlayerPrefs.GetString(PlayerPrefsMethod.USER_PASSWORD);
+            Directory.Delete(game.Folder, true);
+            game.Start();
+            Assert.True(game.InScene("LoginScene"));
+            Assert.True(game.RunUntil(() => GameHarness.Live<ViewWebViewHUD>() != null));
+            game.Tap("DefineClick");
+            game.Tap("OnGoInheritClick");
+            game.Tap("InheritClick");
+            Assert.Equal(DataTableManager.GetString(5048), GameHarness.Live<ViewMessageBoxHUD>().Context.MessageText);
+            Assert.DoesNotContain("Request: login", game.Log.ToString());
+            game.Tap("DefineClick");
+
+            game.Set("UserAccount", account);
+            game.Set("UserPassword", password);
+            game.Tap("InheritClick");
+            game.Tap("DefineClick");
+            JSONObject user = LastReply(game).GetField("user_info");
+            Assert.Equal(DataTableManager.GetString(5052), GameHarness.Live<ViewMessageBoxHUD>().Context.MessageText);
+            game.Tap("DefineClick");
+            Assert.Equal("Momo", user.GetField("user_name").str);
+            AssertMainMenu(game, user);
+            Assert.Equal(account, PlayerPrefs.GetString(PlayerPrefsMethod.USER_ACCOUNT));
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    // The last reply that holds the player (the main screen's list refreshes follow it).
     static JSONObject LastReply(GameHarness game)
     {
-        string line = game.Log.ToString().Split('\n').Last(l => l.StartsWith("APIManager Response: "));
+        string line = game.Log.ToString().Split('\n').Last(l => l.StartsWith("APIManager Response: ") && l.Contains("\"user_info\""));
         return new JSONObject(line.Substring("APIManager Response: ".Length), false);
     }
 

@@ -11,7 +11,7 @@ using Xunit;
 public class ShopTests
 {
     // Nana registers; Momo's search with a short id is refused, she invites Nana and Hanako. Nana comes
-    // back, accepts Taro's invite, turns Momo's down, then removes Taro.
+    // back, accepts Taro's invite, turns Momo's down, then removes Taro; the counts follow.
     [Fact]
     public void FriendsAreSearchedInvitedAcceptedRejectedAndRemoved()
     {
@@ -57,6 +57,12 @@ public class ShopTests
             game.Tap("DefineClick");
             Assert.Equal(DataTableManager.GetString(5040), Message());
             Assert.Empty(Names());
+            Assert.Equal(0, GameHarness.Live<ViewFriendHUD>().Context.FriendNumber);
+
+            // Back on the main screen, its refresh of the lists clears the invite badge.
+            game.Tap("DefineClick");
+            game.Tap("ReturnClick");
+            Assert.True(game.RunUntil(() => GameHarness.Live<ViewPrimaryHUD>() != null && GameHarness.Live<ViewPrimaryHUD>().Context.UserInfo.InviteNumber == 0));
             Assert.Empty(Host.Exceptions);
         }
     }

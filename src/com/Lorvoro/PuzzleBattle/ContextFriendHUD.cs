@@ -455,6 +455,7 @@ namespace com.Lorvoro.PuzzleBattle
 				DatabaseManager.playerData.DelFriend(FriendID);
 				FriendList = DatabaseManager.playerData.GetFriendList();
 				UpdateBackpack(FriendList, 2);
+				FriendNumber = DatabaseManager.playerData.FriendList.Count;
 				MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = DataTableManager.GetString(5040) });
 				break;
 			case 3:

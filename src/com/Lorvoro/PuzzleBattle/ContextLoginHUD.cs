@@ -20,8 +20,8 @@ namespace com.Lorvoro.PuzzleBattle
 
 		private readonly EZData.Property<UnityEngine.Texture2D>	_privateBackgroundProperty = new EZData.Property<UnityEngine.Texture2D>();
 		private readonly EZData.Property<string>	_privateUserNameProperty = new EZData.Property<string>(); 
-		private readonly EZData.Property<string>	_privateUserAccountProperty = new EZData.Property<string>();  
-		private readonly EZData.Property<string>	_privateUserPasswordProperty = new EZData.Property<string>();  
+		private readonly EZData.Property<string>	_privateUserAccountProperty = new EZData.Property<string>(string.Empty);  
+		private readonly EZData.Property<string>	_privateUserPasswordProperty = new EZData.Property<string>(string.Empty);  
 		/// <summary>
 		/// Starts at -1, so no panel shows until the data tables have loaded.
 		/// </summary>

@@ -325,16 +325,16 @@ namespace com.Lorvoro.PuzzleBattle
 
 		public void GetUserFriendList()
 		{
-			// No success callback: these only refresh cached data when the main screen opens,
-			// without opening a screen.
-			APIManager.Instance.Call( APIMethod.GET_USER_FRIEND_LIST, null, 
+			// An empty success callback: these only refresh cached data when the main screen opens
+			// (APIManager syncs a reply only for a callback), without opening a screen.
+			APIManager.Instance.Call( APIMethod.GET_USER_FRIEND_LIST, (JSONObject data) => {}, 
 				new object[] { PlayerPrefs.GetString(PlayerPrefsMethod.USER_ID),
 					PlayerPrefs.GetString(PlayerPrefsMethod.USER_AUTHKEY) } );
 		}
 
 		public void GetUserInviteList()
 		{
-			APIManager.Instance.Call( APIMethod.GET_USER_FRIEND_LIST_AGREE, null, 
+			APIManager.Instance.Call( APIMethod.GET_USER_FRIEND_LIST_AGREE, (JSONObject data) => {}, 
 				new object[] { PlayerPrefs.GetString(PlayerPrefsMethod.USER_ID),
 					PlayerPrefs.GetString(PlayerPrefsMethod.USER_AUTHKEY) } );
 		}
