@@ -9,9 +9,17 @@ public static class Battle
     // BattleConst.ElementActualCubeWidth: one cell of the puzzle board.
     const float Cell = 93f;
 
+    // The battle's sound effects (BattleConst), blank clips in Resources.
+    const string SoundPath = "Sound/Battle/";
+    static readonly string[] Sounds = { BattleConst.PetAttackSoundName, BattleConst.PetSkillSoundName, BattleConst.EnemyDieSoundName, BattleConst.FruitMoveSoundName, BattleConst.FruitRemoveSoundName };
+
     public static void Register()
     {
         Host.RegisterScene("ClickBattle", Scene);
+        foreach (string name in Sounds)
+        {
+            Host.RegisterAsset(SoundPath + name, () => new AudioClip());
+        }
         Host.RegisterAsset("Atlas/ClickBattle/ClickBattleAtlas", () => new GameObject("ClickBattleAtlas").AddComponent<UIAtlas>().gameObject);
         Host.RegisterAsset("Prefabs/BattleScene/ClickBattleHUD", ClickBattleHUD);
         Host.RegisterAsset("Prefabs/BattleScene/BattleHUDManager", BattleHUDManager);
@@ -89,6 +97,17 @@ public static class Battle
             digits.Add(new Sprite());
         }
         Set(battle, "_numberSprites", digits);
+
+        // Its sounds, as MainScene's: the music from the bundle (the first plays at once), the effects from Resources.
+        ABLoadAudio music = new GameObject("Music").AddComponent<ABLoadAudio>();
+        music.CategoryName = "Music";
+        music.clipName = new List<string> { "Music_Battle", "Music_fever", "Win", "Lose" };
+        LoadAudio sound = new GameObject("Sound").AddComponent<LoadAudio>();
+        sound.CategoryName = "Sound";
+        sound.MusicPath = SoundPath;
+        sound.clipName = new List<string>(Sounds);
+        sound.autoPlay = false;
+        sound._loop = false;
     }
 
     // The battle screen: background, board, skill icons, auto-play and pause buttons, wall bar, result effects.

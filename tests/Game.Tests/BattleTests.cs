@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // A new player's battles as the example plays them: from the stage map, stage 1 won with the auto-play button, then
-// lost through the leave menu, each to the settle screen and back to the stage map.
+// lost through the leave menu, each to the settle screen and back to the stage map; stage 2 won through a fever.
 public class BattleTests
 {
     [Fact]
@@ -105,9 +105,67 @@ public class BattleTests
             Assert.All(Object.FindObjectsOfType(typeof(ExpIncreasLabel)), exp => Assert.Equal("+ " + Mathf.RoundToInt(stage.AwardPetEXP * 0.1f), ((ExpIncreasLabel)exp).GetComponent<UILabel>().text));
             Assert.Null(LastReply(game, "mission_check_reward").GetField("user_award"));
             Assert.Null(GameObject.Find("Treasurebox"));
+            Assert.Contains("AudioController: play music Lose ", game.Log.ToString());
             game.Tap("SettleUI(Clone)");
             Assert.True(game.InScene("MainScene"));
             Assert.True(game.RunUntil(() => GameHarness.Live<ViewStageMapHUD>() != null && GameHarness.Live<ViewStageMapHUD>().Context.Backpack.Count == 2));
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    // Stage 2 outlasts 50 combos of auto-play: fever comes with its music, runs its time and gives the battle's music
+    // back, and the stage is still won. Each sound the battle plays is loaded: music from the bundle, effects from Resources.
+    [Fact]
+    public void StageTwoReachesFeverUnderAutoPlayAndIsStillWonWithItsSounds()
+    {
+        using (GameHarness game = new GameHarness())
+        {
+            game.StartRegistered("Rin");
+            game.Tap("QuestClick");
+            game.Tap("Backpack.0.OnClick");
+            Assert.True(game.InScene("ClickBattle"));
+            Commands.Run(5f);
+            game.Tap("Auto");
+            Assert.True(game.RunUntil(() => GameObject.Find("LevelUp") != null, 120f));
+            game.Tap("LevelUp");
+            Assert.True(game.RunUntil(() => GameObject.Find("Treasurebox/Gain") != null));
+            game.Tap("Treasurebox");
+            Assert.True(game.RunUntil(() => GameObject.Find("AskFriend") != null));
+            game.Tap("Cancel");
+            Assert.True(game.RunUntil(() => GameObject.Find("Finger") != null));
+            game.Tap("SettleUI(Clone)");
+            Assert.True(game.RunUntil(() => GameHarness.Live<ViewStageMapHUD>() != null && GameHarness.Live<ViewStageMapHUD>().Context.Backpack.Count == 2));
+
+            int from = game.Log.GetStringBuilder().Length;
+            game.Tap("Backpack.1.OnClick");
+            Assert.True(game.InScene("ClickBattle"));
+            ClickBattleManager manager = GameHarness.Live<ClickBattleManager>();
+            Commands.Run(5f);
+            game.Tap("Auto");
+            float start = 0f, end = 0f;
+            Assert.True(game.RunUntil(() =>
+            {
+                if (manager.IsFever && start == 0f)
+                {
+                    start = Time.time;
+                }
+                if (!manager.IsFever && start > 0f && end == 0f)
+                {
+                    end = Time.time;
+                }
+                return GameHarness.Live<UI_Settle_Function>() != null;
+            }, 150f));
+            Assert.Equal(eBattleState.Win, DatabaseManager.playerData.CurrentBattleInfo.CurrentState);
+            Assert.True(start > 0f && end - start >= BattleConst.FeverGameEnterPresentTime + BattleConst.FeverModeFeverTime, start + ".." + end);
+            string log = game.Log.ToString().Substring(from);
+            List<string> music = log.Split('\n').Where(l => l.StartsWith("AudioController: play music ")).Select(l => l.Split(' ')[3]).ToList();
+            Assert.Equal(new[] { "Music_Battle", "Music_fever", "Music_Battle" }, music.Take(3));
+            Assert.Equal("Win", music.Last());
+            foreach (string sound in new[] { BattleConst.PetAttackSoundName, BattleConst.PetSkillSoundName, BattleConst.EnemyDieSoundName, BattleConst.FruitMoveSoundName, BattleConst.FruitRemoveSoundName })
+            {
+                Assert.Contains("AudioController: play sound " + sound + " ", log);
+            }
+            Assert.DoesNotContain("AudioController: no audio item", game.Log.ToString());
             Assert.Empty(Host.Exceptions);
         }
     }
