@@ -43,6 +43,8 @@ public static partial class Registrations
             v.StageOpen = v.StagePoint.gameObject.AddComponent<Animator>();
             v.StagePoint.gameObject.AddComponent<StageOpenEvent>().View = v;
             Clip(v.StagePoint.gameObject, "StageOpen", StageOpenTime);
+            v.RouletteButton = Child("RouletteButton", v.gameObject).AddComponent<UIButton>();
+            v.RouletteButton.gameObject.SetActive(false);
         });
         View<ViewPetLevelUpHUD>(EnumUI.PetLevelUpHUD, v =>
         {

@@ -5,7 +5,8 @@ using UnityEngine;
 using Xunit;
 
 // A new player's battles as the example plays them: from the stage map, stage 1 won with the auto-play button, then
-// lost through the leave menu, each to the settle screen and back to the stage map; stage 2 won through a fever.
+// lost through the leave menu, each to the settle screen and back to the stage map; stage 2 won through a fever. Each
+// won stage changes the special roulette, which the map announces.
 public class BattleTests
 {
     [Fact]
@@ -91,6 +92,12 @@ public class BattleTests
             Assert.True(game.InScene("MainScene"));
             Assert.True(game.RunUntil(() => GameHarness.Live<ViewStageMapHUD>() != null && GameHarness.Live<ViewStageMapHUD>().Context.Backpack.Count == 2));
 
+            // The first won stage opens the special roulette; the map's roulette button opens the roulette.
+            Banner(game, "map_word_open");
+            game.Tap("RouletteClick");
+            Assert.NotNull(GameHarness.Live<ViewPontaSelectUIHUD>());
+            game.Tap("CloseClick");
+
             // Lost through the leave menu: no coins, a tenth of the pets' exp, no treasure, and no mission recorded.
             game.Tap("Backpack.0.OnClick");
             Assert.True(game.InScene("ClickBattle"));
@@ -109,6 +116,7 @@ public class BattleTests
             game.Tap("SettleUI(Clone)");
             Assert.True(game.InScene("MainScene"));
             Assert.True(game.RunUntil(() => GameHarness.Live<ViewStageMapHUD>() != null && GameHarness.Live<ViewStageMapHUD>().Context.Backpack.Count == 2));
+            Assert.Null(GameHarness.Live<ViewRouletteOpenHUD>());
             Assert.Empty(Host.Exceptions);
         }
     }
@@ -116,7 +124,7 @@ public class BattleTests
     // Stage 2 outlasts 50 combos of auto-play: fever comes with its music, runs its time and gives the battle's music
     // back, and the stage is still won. Each sound the battle plays is loaded: music from the bundle, effects from Resources.
     [Fact]
-    public void StageTwoReachesFeverUnderAutoPlayAndIsStillWonWithItsSounds()
+    public void StageTwoReachesFeverUnderAutoPlayIsStillWonWithItsSoundsAndRaisesTheSpecialRoulette()
     {
         using (GameHarness game = new GameHarness())
         {
@@ -128,13 +136,8 @@ public class BattleTests
             game.Tap("Auto");
             Assert.True(game.RunUntil(() => GameObject.Find("LevelUp") != null, 120f));
             game.Tap("LevelUp");
-            Assert.True(game.RunUntil(() => GameObject.Find("Treasurebox/Gain") != null));
-            game.Tap("Treasurebox");
-            Assert.True(game.RunUntil(() => GameObject.Find("AskFriend") != null));
-            game.Tap("Cancel");
-            Assert.True(game.RunUntil(() => GameObject.Find("Finger") != null));
-            game.Tap("SettleUI(Clone)");
-            Assert.True(game.RunUntil(() => GameHarness.Live<ViewStageMapHUD>() != null && GameHarness.Live<ViewStageMapHUD>().Context.Backpack.Count == 2));
+            BackToTheMap(game, 2);
+            Banner(game, "map_word_open");
 
             int from = game.Log.GetStringBuilder().Length;
             game.Tap("Backpack.1.OnClick");
@@ -166,8 +169,41 @@ public class BattleTests
                 Assert.Contains("AudioController: play sound " + sound + " ", log);
             }
             Assert.DoesNotContain("AudioController: no audio item", game.Log.ToString());
+
+            // Back on the map, the second won stage raises the special roulette.
+            BackToTheMap(game, 3);
+            Banner(game, "map_word_levelup");
             Assert.Empty(Host.Exceptions);
         }
+    }
+
+    // The settle screen of a won stage through the treasure and the helper's invite (turned down) back to the stage map,
+    // with its points.
+    static void BackToTheMap(GameHarness game, int points)
+    {
+        Assert.True(game.RunUntil(() => GameObject.Find("Treasurebox/Gain") != null));
+        game.Tap("Treasurebox");
+        Assert.True(game.RunUntil(() => GameObject.Find("AskFriend") != null));
+        game.Tap("Cancel");
+        Assert.True(game.RunUntil(() => GameObject.Find("Finger") != null));
+        game.Tap("SettleUI(Clone)");
+        Assert.True(game.RunUntil(() => GameHarness.Live<ViewStageMapHUD>() != null && GameHarness.Live<ViewStageMapHUD>().Context.Backpack.Count == points));
+    }
+
+    // The banner of a change of the special roulette, over the map: a tap closes it only once its clip has ended, and
+    // then the new point's opening plays, whose end shows the roulette button.
+    static void Banner(GameHarness game, string sprite)
+    {
+        ContextRouletteOpenHUD banner = GameHarness.Live<ViewRouletteOpenHUD>().Context;
+        ViewStageMapHUD map = GameHarness.Live<ViewStageMapHUD>();
+        Assert.Equal(sprite, banner.AnimSprite);
+        game.Tap("OnClick");
+        Assert.NotNull(GameHarness.Live<ViewRouletteOpenHUD>());
+        Assert.False(map.RouletteButton.gameObject.activeSelf);
+        Assert.True(game.RunUntil(() => banner.AnimFinish));
+        game.Tap("OnClick");
+        Assert.Null(GameHarness.Live<ViewRouletteOpenHUD>());
+        Assert.True(game.RunUntil(() => map.RouletteButton.gameObject.activeSelf));
     }
 
     static string Text(string label)

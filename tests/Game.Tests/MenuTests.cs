@@ -213,10 +213,13 @@ public class MenuTests
             Assert.Equal(0, PlayerPrefs.GetInt("now_complete_mission_id"));
             game.Tap("ReturnClick");
 
-            // Stage 1 won, as the battle reports it: stage 2 opens on the next visit; stage 3 still waits for stage 2.
+            // Stage 1 won, as the battle reports it: stage 2 opens on the next visit, after the special roulette's banner;
+            // stage 3 still waits for stage 2.
             Send(game, APIMethod.MISSION_CHECK_REWARD, "1", "1", "100", "1");
             game.Tap("QuestClick");
             map = Live<ViewStageMapHUD>().Context;
+            Assert.True(game.RunUntil(() => Live<ViewRouletteOpenHUD>().Context.AnimFinish));
+            game.Tap("OnClick");
             Assert.Equal(new[] { 1, 2 }, Stages(map));
             Assert.Equal(2, map.OpenStageNumber);
             Assert.Equal(user, map.NewStageMapItem.MemberList.GetItem(0).ID);

@@ -6,8 +6,8 @@ namespace com.Lorvoro.PuzzleBattle
 {
     /// <summary>
     /// Data context of the stage map. It lists the open stage points from the stage table and the
-    /// player's completed missions, plays the opening of a newly opened point, and starts the
-    /// battle of a clicked point.
+    /// player's completed missions, plays the opening of a newly opened point (after the banner of
+    /// a change of the special roulette), and starts the battle of a clicked point.
     /// </summary>
     public class ContextStageMapHUD : Context
     {
@@ -202,15 +202,21 @@ namespace com.Lorvoro.PuzzleBattle
                 }
             }
 
-            UpdateRoulette();
+            // A change of the special roulette shows its banner first; the point's opening follows
+            // when the banner is closed.
+            string banner = UpdateRoulette();
+            if (banner != null)
+            {
+                UIManager.Instance.ShowUI(EnumUI.RouletteOpenHUD, false, banner, (System.Action)OpenNewStage);
+            }
+            else
+            {
+                OpenNewStage();
+            }
 
             // The player's leader stands on the furthest point; a point being opened gets it when
             // its opening ends (ViewStageMapHUD "StageOpenFinish").
-            if (NewStageMapItem != null)
-            {
-                View.OpenNewStage();
-            }
-            else if (lastItem != null)
+            if (NewStageMapItem == null && lastItem != null)
             {
                 lastItem.IsLastPoint = true;
                 StageMemberItem leader = new StageMemberItem();
@@ -240,11 +246,31 @@ namespace com.Lorvoro.PuzzleBattle
             UIManager.Instance.ShowUI(EnumUI.PrimaryHUD, true);
         }
 
+        private void OpenNewStage()
+        {
+            if (NewStageMapItem != null)
+            {
+                View.OpenNewStage();
+            }
+        }
+
+        /// <summary>
+        /// The roulette button, shown once a new point has opened, opens the Ponta roulette as the
+        /// cash panel's does.
+        /// </summary>
+        public void RouletteClick()
+        {
+            Debug.Log("RouletteClick");
+            UIManager.Instance.ShowUI(EnumUI.PontaSelectUI, false, 0);
+        }
+
         /// <summary>
         /// The roulettes' prize tables follow the completed missions; ViewPontaRouletteHUD reads
-        /// them from these keys.
+        /// them from these keys. Returns the banner of RouletteOpenHUD that a change of the special
+        /// roulette calls for ("RouletteOpen" when it opens, "RouletteLevelUp" when its sub type
+        /// rises), or null.
         /// </summary>
-        private void UpdateRoulette()
+        private string UpdateRoulette()
         {
             ushort mainType;
             ushort subType;
@@ -253,9 +279,16 @@ namespace com.Lorvoro.PuzzleBattle
             PlayerPrefs.SetInt(PlayerPrefsMethod.PONTA_ROULETTE_NORMAL_SUB, subType);
 
             OldMainType = PlayerPrefs.GetInt(PlayerPrefsMethod.PONTA_ROULETTE_SPECIAL_MAIN);
+            int oldSubType = PlayerPrefs.GetInt(PlayerPrefsMethod.PONTA_ROULETTE_SPECIAL_SUB);
             DataTableManager.GetSpecialPontaRouletteSetupData(NextCompleteMissionID, out mainType, out subType);
             PlayerPrefs.SetInt(PlayerPrefsMethod.PONTA_ROULETTE_SPECIAL_MAIN, mainType);
             PlayerPrefs.SetInt(PlayerPrefsMethod.PONTA_ROULETTE_SPECIAL_SUB, subType);
+
+            if (OldMainType == 0 && mainType == 1)
+            {
+                return "RouletteOpen";
+            }
+            return subType > oldSubType ? "RouletteLevelUp" : null;
         }
 
         /// <summary>
