@@ -92,7 +92,9 @@ public class ABLoadAnimationBinding : NguiBinding
 		GameObject prefab = AssetBundleManager.Instance.GetAssetBundleMainAsset(FolderName, newValue, typeof(GameObject)) as GameObject;
 		if(prefab != null)
 		{
-			GameObject AnimObj = Instantiate(prefab) as GameObject;
+			if (AnimObj != null)
+				Destroy(AnimObj);
+			AnimObj = Instantiate(prefab) as GameObject;
 			if (AnimObj != null) 
 			{
 				// The child takes this object's layer so the same camera renders it with the rest
