@@ -15,6 +15,11 @@ public class AskFriend : MonoBehaviour {
 	public UISprite _petSpriteBackground;
 	public UISprite _petSpriteForeground;
 	
+	private bool _petFrameDefaultsSaved;
+	private int _petForegroundWidth;
+	private int _petForegroundHeight;
+	private Vector3 _petBackgroundPosition;
+	
 	public void Hide()
 	{
 		TweenScale tweenScale = GetComponent<TweenScale>();
@@ -87,12 +92,25 @@ public class AskFriend : MonoBehaviour {
 			_petSpriteForeground.spriteName = GetPetElementForegroundNameByPetRare(petData.PetKind,petData.PetRare);
 			_petSpriteLevelBackground.spriteName = GetPetLevelBackgroundNameByPetRare(petData.PetKind);
 			// Rarity above 3 uses the larger frame, 142 by 142 with the background nudged 1 unit
-			// right. Nothing here resets those values for a lower-rarity pet shown later.
+			// right. Lower rarity restores the frame size and position the widgets started with.
+			if(!_petFrameDefaultsSaved)
+			{
+				_petForegroundWidth = _petSpriteForeground.width;
+				_petForegroundHeight = _petSpriteForeground.height;
+				_petBackgroundPosition = _petSpriteBackground.transform.localPosition;
+				_petFrameDefaultsSaved = true;
+			}
 			if(petData.PetRare > 3)
 			{
 				_petSpriteForeground.width = 142;
 				_petSpriteForeground.height = 142;
 				_petSpriteBackground.transform.localPosition = new Vector3(1.0f,0f,0f);
+			}
+			else
+			{
+				_petSpriteForeground.width = _petForegroundWidth;
+				_petSpriteForeground.height = _petForegroundHeight;
+				_petSpriteBackground.transform.localPosition = _petBackgroundPosition;
 			}
 		}
 	}
