@@ -336,6 +336,7 @@ public class AssetBundleManager : MonoBehaviour
 
 
         //子线程模拟Check阻塞处理  
+        bool noPatchLog = PatchLogs.Count == 0;
         Thread tComparePatchLogFile = new Thread(ThreadComparePatchLogFile);
         tComparePatchLogFile.Name = "ThreadComparePatchLogFile";
         tComparePatchLogFile.IsBackground = true;
@@ -348,7 +349,7 @@ public class AssetBundleManager : MonoBehaviour
 
 
 
-        if (PatchLogs.Count == 0)
+        if (noPatchLog)
         {
             //如果没有PatchLog，就把Info信息全部下一遍
             foreach (KeyValuePair<string, BundleFileInfo> bundleInfo in bundleInfos)
