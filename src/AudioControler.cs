@@ -228,13 +228,12 @@ public class AudioControler : MonoBehaviour
 
 			BGMSource.Stop();
 
-			// The stack is read from the front, so the oldest entry is taken first. Every live
-			// entry plays in turn, and the loop empties the stack, so the last live entry is the
-			// one left playing.
+			// The stack is read from the end, so the newest entry is taken first. The first live
+			// entry is resumed and the rest of the stack is kept.
 			while(BGMStack.Count > 0)
 			{
-				BGMInfo bi = BGMStack[0];
-				BGMStack.RemoveAt(0);
+				BGMInfo bi = BGMStack[BGMStack.Count - 1];
+				BGMStack.RemoveAt(BGMStack.Count - 1);
 				// An entry whose clip has been collected is dropped without being played.
 				if(bi.clip.IsAlive)
 				{
@@ -244,6 +243,7 @@ public class AudioControler : MonoBehaviour
 					else
 						BGMSource.time = bi.lastTime;
 					BGMSource.Play();
+					break;
 				}
 			}
 		}
