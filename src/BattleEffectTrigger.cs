@@ -48,7 +48,7 @@ public class BattleEffectTrigger : MonoBehaviour
 
 	private void OnTriggerEnter(Collider collider)
 	{
-		if(!collider.CompareTag("Enemy"))
+		if(!enabled || !collider.CompareTag("Enemy"))
 		{
 			return;
 		}
