@@ -54,6 +54,10 @@ public class BattleItem : MonoBehaviour
     {
         ItemID = itemID;
         UserItemID = userItemID;
+        if (itemCount > 0)
+        {
+            this.enabled = true;
+        }
         ItemCount = itemCount;
         // Set after ItemCount, so a zero count still disables the button even when canUse is true.
         _canUse = canUse;
