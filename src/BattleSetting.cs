@@ -132,10 +132,12 @@ public static class BattleSetting
         WallCannonChargeAmount = data.CannonHow;            // 加农炮触发条件
         WallCannonAttackPower = Mathf.CeilToInt(data.CanonPower);   // 加农炮攻击力
 
-        // The count array is rebuilt in its fixed default order. The kind array, however, keeps
-        // the order from the last sort. Both arrays must start out aligned by index.
+        // The count array and the kind array are both rebuilt in their fixed default order.
+        // Both arrays must start out aligned by index.
         SPBrickTriggerCount = new int[] { SPBrickCount_Fever, SPBrickCount_SameColor, SPBrickCount_Cross,
             SPBrickCount_Around, SPBrickCount_SameColumn, SPBrickCount_SameRow };
+        SPBrickTriggerKind = new eBrickKind[] { eBrickKind.Fever, eBrickKind.AllSameBrick, eBrickKind.Cross,
+            eBrickKind.Around, eBrickKind.Vertical, eBrickKind.Horizontal };
 
         // 对出现特殊方块的触发条件和种类数据进行排序，确保触发种类和条件一一对应
         for (int i = 0; i < SPBrickTriggerCount.Length - 1; i++)
