@@ -272,10 +272,11 @@ public class BrickGameObject : MonoBehaviour {
     {        
         if (BrickAnimator != null)
         {
-            // While the Animator stays in the End state, this branch calls onDisappear on every
-            // LateUpdate, because the poll stays subscribed here.
+            // When the Animator reaches the End state, this branch unsubscribes the poll and calls
+            // onDisappear once.
             if (BrickAnimator.GetCurrentAnimatorStateInfo(0).IsName(Brick_EndState))
             {
+                UpdateFunction -= WaitDiapperEffectEnd;
                 if (onDisappear != null)
                     onDisappear(this);
             }
