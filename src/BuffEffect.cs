@@ -39,7 +39,7 @@ public class BuffEffect
     return obj is BuffEffect ? this.EffectType == (obj as BuffEffect).EffectType : base.Equals(obj);
   }
 
-  public override int GetHashCode() => base.GetHashCode();
+  public override int GetHashCode() => this.EffectType.GetHashCode();
 
   public BuffEffect Clone() => this.MemberwiseClone() as BuffEffect;
 
