@@ -321,7 +321,7 @@ public class ClickBattleManager : MonoBehaviour
             _uiSettle_Function.transform.parent = _UIRoot.transform;
             _uiSettle_Function.transform.localPosition = Vector3.zero;
             _uiSettle_Function.transform.localScale = Vector3.one;
-            NGUITools.SetLayer(_battleHUDManagerUI.gameObject, (int)GameLayer.UIBattle);
+            NGUITools.SetLayer(_uiSettle_Function.gameObject, (int)GameLayer.UIBattle);
             if (_clickBattleUI != null)
             {
                 _clickBattleUI._uiSettle_Function = _uiSettle_Function;
@@ -1554,7 +1554,10 @@ public class ClickBattleManager : MonoBehaviour
             Destroy(_battlePets[i].gameObject);
             _battlePets[i] = null;
         }
-        Destroy(_friendPet.gameObject);
+        if (_friendPet != null)
+        {
+            Destroy(_friendPet.gameObject);
+        }
         _friendPet = null;
          
         if (ComboDisplayTween != null)
@@ -1663,7 +1666,11 @@ public class ClickBattleManager : MonoBehaviour
         {
             _clickBattleUI.FeverUnPause();
         }
-        ActivateFever();
+        // A fever ended during its entrance, e.g. by the battle's end, is not activated.
+        if (IsFever)
+        {
+            ActivateFever();
+        }
     }
 
     public void FillSkillCharge(eElementCubeType cubeType, int cubeCount)
@@ -2172,7 +2179,7 @@ public class ClickBattleManager : MonoBehaviour
                 }
 
                 Vector3 cubeCenterWorldPosition = CalculateWorldPositionFromCenter(objs[i].transform.localPosition);
-                cubeCenterWorldPosition.z = _friendPet.transform.position.z;
+                cubeCenterWorldPosition.z = _friendPet != null ? _friendPet.transform.position.z : transform.TransformPoint(new Vector3(2f, 2.6f, 20f)).z;
                 effect.transform.position = cubeCenterWorldPosition;
                 effect.Duration = 1.3f;
                 effect.Play();
