@@ -486,7 +486,7 @@ public class ClickBattleUI : MonoBehaviour
 
 		if(_eventMask != null)
 		{
-			_eventMask.SetActive(false);
+			_eventMask.SetActive(_auto);
 		}	
 		if(_ferverMask != null)
 		{
@@ -682,9 +682,9 @@ public class ClickBattleUI : MonoBehaviour
 		CancelInvoke("MoveOneStep");
 		if(_auto == true)
 		{
-			// The 0.1 s margin makes the repeat run later than the success cooldown; during a fail
+			// The 0.1 s margin makes the repeat run later than the drain plus success cooldown; during a fail
 			// cooldown MoveOneStep returns early.
-			InvokeRepeating("MoveOneStep",0.0f, BattleConst.AutoPlayCoolDownTime_Success + 0.1f);	
+			InvokeRepeating("MoveOneStep",0.0f, BattleConst.AutoPlayCoolDownTime_Success + 1.0f / 8.0f + 0.1f);	
 			if(_autoFullSpriteBackground != null)
 			{
 				_autoFullSpriteBackground.gameObject.SetActive(true);
