@@ -206,7 +206,7 @@ public class DataTableManagerBasic {
 		if(jsonString == string.Empty)
 		{
 			Debug.LogError(" json String is empty");
-			dictnary = null;
+			return ;
 		}
 		DataUtility.DeserializeObject<Content>(jsonString,ref oo);
 		
@@ -227,7 +227,7 @@ public class DataTableManagerBasic {
 		if(jsonString == string.Empty)
 		{
 			Debug.LogError(" json String is empty");
-			dictnary = null;
+			return ;
 		}
 		DataUtility.DeserializeObject<Content>(jsonString,ref oo);
 		
