@@ -39,7 +39,7 @@ public class DataUtility {
 			}
 			return true;
 		} catch (Exception ex) {
-			Debug.LogError(string.Format("JSONDeserializeObject error!(type = {0})\n{1}\n{2}\n", refObj.GetType().ToString(), ex.Message, ex.StackTrace));
+			Debug.LogError(string.Format("JSONDeserializeObject error!(type = {0})\n{1}\n{2}\n", (refObj == null ? typeof(T) : refObj.GetType()).ToString(), ex.Message, ex.StackTrace));
 			return false;
 		}
 	}
