@@ -99,6 +99,11 @@ public class FeverMode : MonoBehaviour {
     /// </summary>
     public void Close()
     {
+        CancelInvoke("ActivateFever");
+        if (_feverGame != null)
+        {
+            _feverGame.SetActive(false);
+        }
         _fever = false;
         _showTouch = false;
         if (_feverTouchBlending != null && _feverTouchAnimator != null)
