@@ -562,9 +562,9 @@ public class HUDManager : MonoBehaviour
         _currentSendUseItemAPI = true;
         _userItemID = userItemID;
         APIManager.ShowLoading = false;
-        // The result is matched to the slot by _userItemID, so overlapping requests would be
-        // applied to the wrong item.
-        APIManager.Instance.Call(APIMethod.USE_USER_ITEM, APISucces,
+        // Each reply restores the ID it was sent with before the result is matched to a slot
+        // by _userItemID.
+        APIManager.Instance.Call(APIMethod.USE_USER_ITEM, data => { _userItemID = userItemID; APISucces(data); },
                 PlayerPrefs.GetString(PlayerPrefsMethod.USER_ID),
                 PlayerPrefs.GetString(PlayerPrefsMethod.USER_AUTHKEY),
                 _userItemID
@@ -580,7 +580,10 @@ public class HUDManager : MonoBehaviour
     }
     private void APISucces(JSONObject data)
     {
-        UseItemSucces();
+        if (!data.HasField("error"))
+        {
+            UseItemSucces();
+        }
         CancelInvoke("CanSendUseItemAPI");
         _currentSendUseItemAPI = false;
         _userItemID = 0;
