@@ -183,7 +183,7 @@ public static class HelpTools
 		Delegate[] dels =del.GetInvocationList();
 		foreach (var item in dels)
 		{
-			if(del.Target.Equals(null))
+			if(item.Target != null && item.Target.Equals(null))
 			{
 				Delegate.Remove(del, item);
 			}
