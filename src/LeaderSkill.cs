@@ -235,7 +235,8 @@ public class LeaderSkill : MonoBehaviour
 		{
 			if (_skillValues.AttackUp_RemoveCubeXNumberAddYRate.ContainsKey(itemKey) == false) 
 			{
-				_skillValues.AttackUp_RemoveCubeXNumberAddYRate.Add(itemKey, 0);
+				float carried = _skillValues.AttackUp_RemoveCubeXNumberAddYRate.Where(p => p.Key < itemKey).OrderByDescending(p => p.Key).Select(p => p.Value).FirstOrDefault();
+				_skillValues.AttackUp_RemoveCubeXNumberAddYRate.Add(itemKey, carried);
 			}
 			
 			// The keys are copied first because values cannot be written while the dictionary is
@@ -243,7 +244,7 @@ public class LeaderSkill : MonoBehaviour
 			List<int> keyList = _skillValues.AttackUp_RemoveCubeXNumberAddYRate.Keys.ToList();
 			for (int i=0; i<keyList.Count; i++) 
 			{
-				if (keyList[i] <= itemKey)
+				if (keyList[i] >= itemKey)
 				{
 					float attackPoint = _skillValues.AttackUp_RemoveCubeXNumberAddYRate[keyList[i]] + value;
 					_skillValues.AttackUp_RemoveCubeXNumberAddYRate[keyList[i]] = attackPoint;
@@ -258,16 +259,16 @@ public class LeaderSkill : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns the value of the smallest threshold at or above XNumber, or 1 when no threshold
-	/// qualifies. Thresholds above 100 are never picked.
+	/// Returns the value of the largest threshold at or below XNumber, or 1 when no threshold
+	/// qualifies.
 	/// </summary>
 	public float CheckAttackUp_RemoveCubeXNumberAddYRate(int XNumber)
 	{
-		int key = 100;
+		int key = 0;
 		float rate = 1;
 		foreach (KeyValuePair<int, float> item in _skillValues.AttackUp_RemoveCubeXNumberAddYRate) 
 		{
-			if (item.Key >= XNumber && key >= item.Key){
+			if (item.Key <= XNumber && key <= item.Key){
 				key = item.Key;
 				rate = item.Value;
 			}
@@ -288,7 +289,8 @@ public class LeaderSkill : MonoBehaviour
 		{
 			if (_skillValues.AttackUp_HpDownBelowXPercentAddYRate.ContainsKey(itemKey) == false) 
 			{
-				_skillValues.AttackUp_HpDownBelowXPercentAddYRate.Add(itemKey, 0);
+				float carried = _skillValues.AttackUp_HpDownBelowXPercentAddYRate.Where(p => p.Key > itemKey).OrderBy(p => p.Key).Select(p => p.Value).FirstOrDefault();
+				_skillValues.AttackUp_HpDownBelowXPercentAddYRate.Add(itemKey, carried);
 			}
 			
 			List<int> keyList = _skillValues.AttackUp_HpDownBelowXPercentAddYRate.Keys.ToList();
