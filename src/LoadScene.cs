@@ -9,6 +9,7 @@ public class LoadScene : MonoBehaviour {
     void Awake()
     {
         Instance = this;
+        DontDestroyOnLoad(gameObject);
     }
 	
 	/// <summary>
