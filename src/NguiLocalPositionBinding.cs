@@ -47,9 +47,9 @@ public class NguiLocalPositionBinding : NguiPollingVector3Binding
 	
 	protected override void SetValue(Vector3 value)
 	{
-		PathValue = value;
+		PathValue = new Vector3(value.x * mul.x + add.x, value.y * mul.y + add.y, value.z * mul.z + add.z);
 		// Per axis, position = value * mul + add; x=3, mul.x=2, add.x=1 gives 7, which GetValue
 		// maps back to 3.
-		gameObject.transform.localPosition = new Vector3(value.x * mul.x + add.x, value.y * mul.y + add.y, value.z * mul.z + add.z);
+		gameObject.transform.localPosition = PathValue;
 	}
 }
