@@ -65,6 +65,10 @@ public class PartyDragDropItem : UIDragDropItem
             partyItem.DragDropEnd = DragDropEnd;
             partyItem.DragDropTrigged = DragDropTrigged;
         }
+        else
+        {
+            base.StartDragging();
+        }
     }
 
     protected override void OnDragDropRelease(GameObject surface)
