@@ -31,9 +31,10 @@ public class PetLevelUpEffect : MonoBehaviour {
 		   )
 			return;
 		
-		// Only the effect is activated here; its label is only ever hidden, after 1.6 seconds, and
+		// The effect and its label are activated here; the label is hidden after 1.6 seconds, and
 		// the whole effect is hidden after 5.5 seconds.
 		_levelUpEffects[index].SetActive(true);
+		_levelUpLabel[index].SetActive(true);
 		
 		StartCoroutine(DelayHideLevel(index));
 		StartCoroutine(DelayHide(index));
