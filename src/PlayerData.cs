@@ -718,12 +718,15 @@ public class PlayerData
 			}
 		}
 
+		if(party == null)
+		{
+			return bInparty;
+		}
+
 		// Seats are read by name, user_party_member_seat1 to seat4, so the loop bound must match
 		// the number of seat fields on PartyData.
 		for(int i = 1 ; i < 5 ; i++)
 		{
-			// When no type 2 party exists, party stays null and this reflection lookup receives
-			// null.
 			int seatID = (int)Utility.GetPropValue(party, "user_party_member_seat"+i);
 			if(seatID == ID)
 			{
