@@ -5,6 +5,10 @@ public class PlayerLevelUpSettle : MonoBehaviour {
 	public UILabel _labelLevel;
 	public UILabel _labelDiamondValue;
 
+	private bool _scaleSaved = false;
+	private Vector3 _scaleFrom;
+	private Vector3 _scaleTo;
+
 	void Awake()
 	{
 		NGUITools.SetActive(gameObject,false);
@@ -47,8 +51,21 @@ public class PlayerLevelUpSettle : MonoBehaviour {
 		TweenScale tweenScale = GetComponent<TweenScale>();
 		if(tweenScale  != null)
 		{
+			if(_scaleSaved)
+			{
+				tweenScale.from = _scaleFrom;
+				tweenScale.to = _scaleTo;
+			}
 			tweenScale.ResetToBeginning();
 			tweenScale.PlayForward();
+		}
+
+		TweenAlpha showAlpha = GetComponent<TweenAlpha>();
+		if(showAlpha != null)
+		{
+			showAlpha.from = 1.0f;
+			showAlpha.to = 1.0f;
+			showAlpha.ResetToBeginning();
 		}
 
 		TweenRotation tweenRotation = GetComponent<TweenRotation>();
@@ -73,12 +90,18 @@ public class PlayerLevelUpSettle : MonoBehaviour {
 	
 	/// <summary>
 	/// Changes the scale tween to shrink from one to zero and fade out, then deactivates once the
-	/// scale duration has passed. A later ShowLevelUp replays these changed from/to values.
+	/// scale duration has passed. A later ShowLevelUp restores the original scale values and full alpha.
 	/// </summary>
 	public void Hide() {
 		TweenScale tweenScale = GetComponent<TweenScale>();
 		if(tweenScale  != null)
 		{
+			if(!_scaleSaved)
+			{
+				_scaleFrom = tweenScale.from;
+				_scaleTo = tweenScale.to;
+				_scaleSaved = true;
+			}
 			tweenScale.from = Vector3.one;
 			tweenScale.to = Vector3.zero;
 			tweenScale.ResetToBeginning();
