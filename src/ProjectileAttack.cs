@@ -83,6 +83,7 @@ public class ProjectileAttack : MonoBehaviour
 		isVisibile = true;
 		gameObject.SetActive( true );
 		enabled = true;
+		collider2D.enabled = true;
 
 		if( null != Main )
 		{
@@ -293,6 +294,7 @@ public class ProjectileAttack : MonoBehaviour
 										// Hide it
 										isVisibile = false;
 										MoveAction = null;
+										collider2D.enabled = false;
 								} else {
 										Recycle ();
 										enabled = false;
