@@ -91,7 +91,7 @@ public class ProjectilePool : MonoBehaviour
         }
 
         // Each type keeps at most poolCapacity projectiles; extras are destroyed.
-        if (projectiles.Count < Instance.poolCapacity)
+        if (projectiles.Count < Instance.poolCapacity || projectiles.Contains(projectile))
         {
             // Recycling the same projectile twice must not add it twice, or GetProjectile could
             // hand it out to two callers.
