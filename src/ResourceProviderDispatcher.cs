@@ -32,6 +32,7 @@ class ResourceProviderDispatcher
         }
 
         _fileServerGroup = config;
+        _defaultGameFile = null;
 
         // 過濾出可用的檔案伺服器
 
