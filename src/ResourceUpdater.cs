@@ -307,9 +307,10 @@ public class ResourceUpdater : MonoBehaviour
         while (!process.IsDone)
         {
 
-            // The loop waits only while a WWW exists; with none it continues without yielding.
+            // The loop waits a frame each pass, whether or not a WWW exists.
             if (process.WWWComponent == null)
             {
+                yield return null;
                 continue;
             }
 
