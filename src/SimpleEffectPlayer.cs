@@ -43,7 +43,7 @@ public class SimpleEffectPlayer : MonoBehaviour
 
 			// With no Duration and nothing to watch, the effect counts as playing until Stop is
 			// called directly.
-			if (particleSystem == null && animatorList.Count == 0)
+			if (particleSystem == null && animatorList.Count == 0 && (_particleSystems == null || _particleSystems.Count == 0))
 			{
 				return true;
 			}
@@ -52,6 +52,13 @@ public class SimpleEffectPlayer : MonoBehaviour
 			if (particleSystem != null)
 			{
 				isP = particleSystem.IsAlive();
+			}
+			else if (_particleSystems != null)
+			{
+				for (int i = 0; i < _particleSystems.Count && !isP; i++)
+				{
+					isP = _particleSystems[i].IsAlive();
+				}
 			}
 
 			// Animators are checked only when the particle system is dead or absent. Any layer-0
