@@ -128,9 +128,7 @@ public class TreasureContent : MonoBehaviour {
 				
 				if(itemData != null)
 				{
-					// This replaces the field with the loaded object instead of setting the shown
-					// sprite.
-					_itemSprite = LoadItemSprite(itemData.ItemTextureName);
+					_itemSprite.sprite2D = LoadItemSprite(itemData.ItemTextureName);
 				}
 			}
 			if(_labelValue != null)
@@ -149,9 +147,9 @@ public class TreasureContent : MonoBehaviour {
 		}
 	}
 	
-	UI2DSprite LoadItemSprite(string itemName)
+	Sprite LoadItemSprite(string itemName)
 	{
-		UI2DSprite sprite = AssetBundleManager.Instance.GetAssetBundleMainAsset("item", itemName, typeof(UI2DSprite)) as UI2DSprite;
+		Sprite sprite = AssetBundleManager.Instance.GetAssetBundleMainAsset("item", itemName, typeof(Sprite)) as Sprite;
 		
 		if(sprite == null)
 		{
