@@ -365,10 +365,9 @@ public class UI_Settle_Function : MonoBehaviour
                         }
                     }
                     // 顯示寵物等級 
-                    if (PetLevelLabels[i] != null)
+                    if (PetLevelLabels[i] != null && battleInfo.teamPet[i] != null)
                     {
-                        // This reads teamPet[i] before the null check below, so every slot up to
-                        // the sprite count must hold a pet.
+                        // Only slots that hold a pet get a level label.
                         PetLevelLabels[i].text = string.Format("{0}", battleInfo.teamPet[i].Level);
                     }
                     // 顯示寵物經驗
