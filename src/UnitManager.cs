@@ -388,7 +388,7 @@ public class UnitManager : MonoBehaviour
                 {
                     // The candidate cell is passed as both the current and the target base with
                     // size 1, so any cell touching a player footprint is dropped.
-                    return Movable_OverLap(gp, 1, eGroup.Enemy, gp);
+                    return !Movable_OverLap(gp, 1, eGroup.Enemy, gp);
                 });
 
                 if (posData.Count > 0)
