@@ -68,7 +68,7 @@ namespace com.Lorvoro
             header.Add("Content-Encoding", "UTF-8");
             if (Application.platform != RuntimePlatform.Android)
             {
-                header.Add("Content-Length", rawData.Length);
+                header.Add("Content-Length", Encoding.UTF8.GetByteCount(rawData));
             }
             UTF8Encoding utf8 = new UTF8Encoding();
             
