@@ -698,10 +698,16 @@ namespace com.Lorvoro.PuzzleBattle
 				return false;
 			}
 			
-			int pontaCheck = int.Parse(PontaId.Substring(PontaId.Length-1));
+			int pontaCheck;
+			ulong pontaBody;
 			
 			// ulong holds up to 20 digits, so longer input fails to parse.
-			if((int)(ulong.Parse(PontaId.Remove(PontaId.Length-1))  % 7) == pontaCheck){
+			if(!int.TryParse(PontaId.Substring(PontaId.Length-1), out pontaCheck) ||
+				!ulong.TryParse(PontaId.Remove(PontaId.Length-1), out pontaBody)){
+				return false;
+			}
+			
+			if((int)(pontaBody  % 7) == pontaCheck){
 				return true;
 			}else{
 				return false;
