@@ -135,6 +135,8 @@ namespace com.Lorvoro.PuzzleBattle
 				// Non-point prizes show the count as "x3"; point prizes show the bare number
 				// followed by the "p" label.
 				_prizeLabel.text = string.Format("x{0}",roulettePrize._prizeCount);
+				NGUITools.SetActive(_prizeIcon.gameObject, true);
+				NGUITools.SetActive(_prizeLabel.gameObject, true);
 				NGUITools.SetActive(_prizeLabelP.gameObject, false);	// p
 			}
 		}
