@@ -20,8 +20,10 @@ namespace com.Lorvoro.PuzzleBattle
         void Awake()
         {
             if(ReceiveButton != null)
+            {
                 ReceiveButton.isEnabled = false;
-            NGUITools.SetActive(ReceiveButton.gameObject, false);
+                NGUITools.SetActive(ReceiveButton.gameObject, false);
+            }
 
             // The collection book hides the energy and coin counters on the cash panel.
             UIManager.Instance.SetViewData(EnumUI.CashPanelHUD, "ViewEnergy", false);
