@@ -314,7 +314,27 @@ namespace com.Lorvoro.PuzzleBattle
 		{
 			if (Context != null)
 			{
-				PartyStageItem ss = Context.StageBackpack.GetItem(item.PetKind);
+				PartyStageItem ss = null;
+				
+				for (int i = 0; i < Context.StageBackpack.Count; i++)
+				{
+					if (Context.StageBackpack.GetItem(i).PetKind == item.PetKind)
+					{
+						ss = Context.StageBackpack.GetItem(i);
+					}
+				}
+				
+				if (ss == null)
+				{
+					ss = new PartyStageItem();
+					ss.HUDAtlas = Context.HUDAtlas;
+					ss.PetKind = item.PetKind;
+					ss.PetInParty = true;
+					ss.PetIsLeader = false;
+					ss._OnClick += StageClick;
+					ss.PetIsSelect = false;
+					Context.StageBackpack.Add(ss);
+				}
 				
 				//delete in party pointer
                 for (int i = 0; i < Context.PetBackpack.Count; i++)
@@ -379,9 +399,8 @@ namespace com.Lorvoro.PuzzleBattle
 						petIsLeaderCount = item.ID;
 					}
 					
-					// Seat numbers here come from list order; SetPartyData uses the pet's element
-					// instead. The two match only while the seats sit in element order.
-					param.AddField("user_party_member_seat" + (i+ 1), item.ID.ToString());
+					// Seat numbers here come from the pet's element, as in SetPartyData.
+					param.AddField("user_party_member_seat" + (item.PetKind + 1), item.ID.ToString());
 				}
 				
 				APIManager.Instance.Call(APIMethod.SET_USER_PARTY_MEMBER_SEAT,
