@@ -17,7 +17,7 @@ namespace com.Lorvoro.PuzzleBattle
 		#region UNITY_FUNCTIONS
 		/// <summary>
 		/// Handlers are attached in Awake, before Start begins the first download, so no early
-		/// callback is missed. They are never removed in OnDestroy, so the manager keeps references
+		/// callback is missed. They are removed in OnDestroy, so the manager keeps no references
 		/// to this context.
 		/// </summary>
 		void Awake()
@@ -67,6 +67,13 @@ namespace com.Lorvoro.PuzzleBattle
 		void OnDestroy()
 		{
             CancelInvoke();
+			AssetBundleManager.Instance.OnDownloadListProgress -= Context.OnDownloadListProgress;
+			AssetBundleManager.Instance.OnDownloadAssetBundleError -= Context.OnDownloadAssetBundleError;
+			AssetBundleManager.Instance.OnDownloadAssetBundlesCompleted -= Context.OnDownloadAssetBundlesCompleted;
+			AssetBundleManager.Instance.OnDownloadFirstPatchFileError -= Context.OnDownloadFirstPatchFileError;
+			AssetBundleManager.Instance.OnDownloadFirstPatchFileCompleted -= Context.OnDownloadFirstPatchFileCompleted;
+			AssetBundleManager.Instance.OnDownloadFirstPatchABError -= Context.OnDownloadFirstPatchABError;
+			AssetBundleManager.Instance.OnDownloadFirstPatchABCompleted -= Context.OnDownloadFirstPatchABCompleted;
 		}
         
         /// <summary>
