@@ -376,6 +376,7 @@ namespace com.Lorvoro.PuzzleBattle
 			if (pontaData == null) 
 			{
 				Debug.Log("Result Not Found!!! ponta_reward id =" + returnPontaRewardID);
+				EnableButtons();
 				return;
 			}			
 			
