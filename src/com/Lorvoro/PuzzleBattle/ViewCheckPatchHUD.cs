@@ -70,7 +70,7 @@ namespace com.Lorvoro.PuzzleBattle
             SetContext(Context);
 
             // Handlers are attached in Awake, before Start begins the download, so no result is
-            // missed. They are never detached.
+            // missed. They are detached in OnDestroy.
             AssetBundleManager.Instance.OnDownloadBundleInfoFileError += Context.OnDownloadBundleInfoFileError;
             AssetBundleManager.Instance.OnDownloadBundleInfoFileCompleted += Context.OnDownloadBundleInfoFileCompleted;
         }
@@ -78,6 +78,12 @@ namespace com.Lorvoro.PuzzleBattle
         void Start()
         {
             AssetBundleManager.Instance.StartDownloadBundleInfoFile(false,false,false);
+        }
+
+        void OnDestroy()
+        {
+            AssetBundleManager.Instance.OnDownloadBundleInfoFileError -= Context.OnDownloadBundleInfoFileError;
+            AssetBundleManager.Instance.OnDownloadBundleInfoFileCompleted -= Context.OnDownloadBundleInfoFileCompleted;
         }
 
         public override void SetViewData(object[] _data)
