@@ -64,6 +64,7 @@ public class BattleTests
                 return GameHarness.Live<UI_Settle_Function>() != null;
             }, 120f));
             Assert.Contains(combos, combo => combo >= BattleConst.ComboActivateLevel[0]);
+            Assert.Equal((int)GameLayer.UIBattle, GameHarness.Live<UI_Settle_Function>().gameObject.layer);
 
             // The settle screen: the stage's coins, its exp reaching level 2 (the popup with LV_C's diamond), the pets'
             // exp, then the treasure of the server's reply and the invite of the helper, who is not a friend yet.
@@ -145,6 +146,9 @@ public class BattleTests
             ClickBattleManager manager = GameHarness.Live<ClickBattleManager>();
             Commands.Run(5f);
             game.Tap("Auto");
+            // Auto-play's mask blocks the board's input, and still does after the fever.
+            GameObject mask = GameObject.FindGameObjectWithTag("EventMask");
+            bool masked = false;
             float start = 0f, end = 0f;
             Assert.True(game.RunUntil(() =>
             {
@@ -155,11 +159,13 @@ public class BattleTests
                 if (!manager.IsFever && start > 0f && end == 0f)
                 {
                     end = Time.time;
+                    masked = mask.activeSelf;
                 }
                 return GameHarness.Live<UI_Settle_Function>() != null;
             }, 150f));
             Assert.Equal(eBattleState.Win, DatabaseManager.playerData.CurrentBattleInfo.CurrentState);
             Assert.True(start > 0f && end - start >= BattleConst.FeverGameEnterPresentTime + BattleConst.FeverModeFeverTime, start + ".." + end);
+            Assert.True(masked);
             string log = game.Log.ToString().Substring(from);
             List<string> music = log.Split('\n').Where(l => l.StartsWith("AudioController: play music ")).Select(l => l.Split(' ')[3]).ToList();
             Assert.Equal(new[] { "Music_Battle", "Music_fever", "Music_Battle" }, music.Take(3));
