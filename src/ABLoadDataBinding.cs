@@ -119,19 +119,19 @@ public class ABLoadDataBinding : NguiBinding {
 			switch(mDataType)
 			{
 				case ABDataType.UITexture:
-					UITexture receiver1 = base.gameObject.GetComponent<UITexture>();
-					if(receiver1 != null)
+					UITexture textureReceiver = base.gameObject.GetComponent<UITexture>();
+					if(textureReceiver != null)
 					{
 						Texture _texture = AssetBundleManager.Instance.GetAssetBundleMainAsset(FolderName, newValue, typeof(Texture)) as Texture;
-						receiver1.mainTexture = _texture;
+						textureReceiver.mainTexture = _texture;
 					}
 				break;
 				case ABDataType.UI2DSprite:
-					UI2DSprite receiver2 = base.gameObject.GetComponent<UI2DSprite>();
-					if(receiver2 != null)
+					UI2DSprite spriteReceiver = base.gameObject.GetComponent<UI2DSprite>();
+					if(spriteReceiver != null)
 					{
 						Sprite _sprite = AssetBundleManager.Instance.GetAssetBundleMainAsset(FolderName, newValue, typeof(Sprite)) as Sprite;
-						receiver2.sprite2D = _sprite;
+						spriteReceiver.sprite2D = _sprite;
 					}
 				break;
 				case ABDataType.SpriteRenderer:

@@ -48,11 +48,11 @@ public class BattleInfo
     this._battleItem.Clear();
     if (!(data != string.Empty))
       return;
-    string[] strArray = data.Split(';');
-    for (int index1 = 0; index1 < strArray.Length; ++index1)
+    string[] entries = data.Split(';');
+    for (int index = 0; index < entries.Length; ++index)
     {
-      string[] strArray2 = strArray[index1].Split(',');
-      BattleInfo.ItemInfo itemInfo = new BattleInfo.ItemInfo(int.Parse(strArray2[0]), bool.Parse(strArray2[1]));
+      string[] fields = entries[index].Split(',');
+      BattleInfo.ItemInfo itemInfo = new BattleInfo.ItemInfo(int.Parse(fields[0]), bool.Parse(fields[1]));
       this._battleItem.Add(itemInfo);
     }
   }
@@ -139,7 +139,7 @@ public class BattleInfo
     /// Copies the player's current item id and count at construction time; an item the player does
     /// not own gives 0 and 0.
     /// </summary>
-    public ItemInfo(int item_id, bool B) : this()
+    public ItemInfo(int item_id, bool use) : this()
     {
       this.UserItemID = 0;
       this.ItemNumber = 0;
@@ -150,7 +150,7 @@ public class BattleInfo
         this.ItemNumber = itemByItemId.user_item_num;
       }
       this.ItemID = item_id;
-      this.Use = B;
+      this.Use = use;
     }
 
     public int UserItemID { get; private set; }

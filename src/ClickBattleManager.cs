@@ -1911,11 +1911,11 @@ public class ClickBattleManager : MonoBehaviour
                 _useItemEffects[index].SetActive(true);
                 // Indexes 0 to 3 map to DeactivateUseItem1 to 4. The method is found by name, so
                 // it must match.
-                string version = string.Format("DeactivateUseItem{0}", index + 1);
-                CancelInvoke(version);
+                string methodName = string.Format("DeactivateUseItem{0}", index + 1);
+                CancelInvoke(methodName);
                 // The effect switches off after 2.5 seconds. A second use resets the timer instead
                 // of adding another.
-                Invoke(version, 2.5f);
+                Invoke(methodName, 2.5f);
             }
         }
     }
@@ -2209,8 +2209,8 @@ public class ClickBattleManager : MonoBehaviour
         uiPosition += backgroundOffset;
         Vector3 centerPosition = uiPosition/pixelSizeAdjustment;
         Vector3 halfDisplay = new Vector3(Screen.width/2f, Screen.height/2f, 0);
-        Vector3 worldPosition = centerPosition + halfDisplay;
-        Vector3 finalWorldPosition = Camera.main.ScreenToWorldPoint(worldPosition);
+        Vector3 screenPosition = centerPosition + halfDisplay;
+        Vector3 finalWorldPosition = Camera.main.ScreenToWorldPoint(screenPosition);
 
         return finalWorldPosition;
     }

@@ -409,8 +409,8 @@ public class ClickBattleUI : MonoBehaviour
 			{
 				int combo;
 				eElementCubeType cubeType;
-				int slotLine;
-				attackInfo.Get(out combo, out cubeType, out slotLine);
+				int cubeCount;
+				attackInfo.Get(out combo, out cubeType, out cubeCount);
 			}
 
 			if (FeverComboCountUpdate != null)

@@ -283,11 +283,11 @@ public class DataTableManager : DataTableManagerBasic
                 {
                     WaveTemp = new List<WaveInfo>();
                     _waveDatas.Add(Content.Key, WaveTemp);
-                    foreach (List<StageEnemyData> Den in Content.Value.Values)
+                    foreach (List<StageEnemyData> waveEnemies in Content.Value.Values)
                     {
-                        if (Den.Count > 0)
+                        if (waveEnemies.Count > 0)
                         {
-                            WaveTemp.Add(new WaveInfo(Den));
+                            WaveTemp.Add(new WaveInfo(waveEnemies));
                         }
                     }
                 }

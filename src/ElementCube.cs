@@ -620,10 +620,10 @@ public class ElementCube : MonoBehaviour
 
                 if(_whoBelowMe != null)
                 {
-                    WallTrigger whowho = HelpTools.GetComponentInChildren<WallTrigger>(_whoBelowMe, true);
-                    if(whowho != null)
+                    WallTrigger belowWallTrigger = HelpTools.GetComponentInChildren<WallTrigger>(_whoBelowMe, true);
+                    if(belowWallTrigger != null)
                     {
-                        whowho._linkCube = _wallTrigger._linkCube;
+                        belowWallTrigger._linkCube = _wallTrigger._linkCube;
                     }
                     _wallTrigger._linkCube._whoBelowMe = _whoBelowMe;
                 }

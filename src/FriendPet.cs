@@ -14,7 +14,7 @@ public class FriendPet : BattlePet
 
 	private bool bTowardLeft;
 	
-	private float randTimeX;
+	private float walkSpeed;
 
 	public float _minActionTime = 8f;
 	public float _maxActionTime = 12f;
@@ -68,7 +68,7 @@ public class FriendPet : BattlePet
 			{
 				if(bTowardLeft)
 				{
-					gameObject.transform.Translate(Vector3.left * Time.deltaTime * randTimeX);
+					gameObject.transform.Translate(Vector3.left * Time.deltaTime * walkSpeed);
 					
 					if(gameObject.transform.position.x <= walkingTowardTargetx)
 					{
@@ -77,7 +77,7 @@ public class FriendPet : BattlePet
 				}
 				else
 				{
-					gameObject.transform.Translate(Vector3.right * Time.deltaTime * randTimeX);
+					gameObject.transform.Translate(Vector3.right * Time.deltaTime * walkSpeed);
 					
 					if(gameObject.transform.position.x >= walkingTowardTargetx)
 					{
@@ -126,7 +126,7 @@ public class FriendPet : BattlePet
 			}
 			gameObject.transform.localScale = scaleAfterChange;
 			// Walking left uses a speed of 0.1 to 0.3 units per second, walking right 0.15 to 0.3.
-			randTimeX = Random.Range(0.1f, 0.3f);
+			walkSpeed = Random.Range(0.1f, 0.3f);
 		}
 		else
 		{
@@ -137,7 +137,7 @@ public class FriendPet : BattlePet
 				scaleAfterChange.x *= -1f;
 			}
 			gameObject.transform.localScale = scaleAfterChange;
-			randTimeX = Random.Range(0.15f, 0.3f);
+			walkSpeed = Random.Range(0.15f, 0.3f);
 		}
 	}
 

@@ -62,10 +62,10 @@ public class LoadAudio : MonoBehaviour {
 	
 	private void CloseMusic()
 	{		
-		GameObject LoadMp3 = GameObject.FindGameObjectWithTag("AudioController");
-		if (LoadMp3 != null)
+		GameObject audioControllerObject = GameObject.FindGameObjectWithTag("AudioController");
+		if (audioControllerObject != null)
 		{
-			AudioController mapAudioController = LoadMp3.GetComponent<AudioController>();	
+			AudioController mapAudioController = audioControllerObject.GetComponent<AudioController>();	
 			if (mapAudioController != null)
 			{
 				for (int i = 0; i < clipName.Count; i++) {

@@ -54,7 +54,7 @@ public class LorvoroNotificationManager : MonoBehaviour {
 		ISN_Singleton<IOSNotificationController>.instance.removeEventListener ("device_token_received", OnTokenReceived);
 	}
 
-	public void WriteText(string S)
+	public void WriteText(string message)
 	{
 		
 		FileInfo LogFile = null;
@@ -75,7 +75,7 @@ public class LorvoroNotificationManager : MonoBehaviour {
 			strLog = LogFile.AppendText();
 		}
 		
-		strLog.WriteLine (S);
+		strLog.WriteLine (message);
 		strLog.Flush();
 		strLog.Close();
 		strLog.Dispose();

@@ -97,11 +97,11 @@ public class RareBinding : NguiBinding
                 // = -300, -100, 100, 300.
                 if (value % 2 == 0)
                 {
-                    float qq = (arrangement == Arrangement.Horizontal) ? cellWidth / 2 : cellHeight / 2;
+                    float halfCell = (arrangement == Arrangement.Horizontal) ? cellWidth / 2 : cellHeight / 2;
                     if (arrangement == Arrangement.Horizontal)
-                        newPos.x += qq;
+                        newPos.x += halfCell;
                     else
-                        newPos.y += qq;
+                        newPos.y += halfCell;
                 }
             }
             else

@@ -74,15 +74,15 @@ public class ResourceLoad2DSprite : NguiBinding
     {
         // FilePath and the value are joined with no separator, so "UI/Pets/" + "12" gives
         // "UI/Pets/12". A missing asset loads null and clears the sprite.
-        Sprite m_UI2DSprite = (Sprite)Resources.Load(FilePath + value, typeof(Sprite));
-        UI2DSprite a_UI2DSprite = GetComponent<UI2DSprite>();
+        Sprite loadedSprite = (Sprite)Resources.Load(FilePath + value, typeof(Sprite));
+        UI2DSprite ui2DSprite = GetComponent<UI2DSprite>();
 
-        if (a_UI2DSprite != null)
+        if (ui2DSprite != null)
         {
-            a_UI2DSprite.sprite2D = m_UI2DSprite;
+            ui2DSprite.sprite2D = loadedSprite;
         }
 
-        m_UI2DSprite = null;
+        loadedSprite = null;
 
         // The sweep runs on every change of the bound value. The assigned sprite is held by the
         // component, so it is not swept.

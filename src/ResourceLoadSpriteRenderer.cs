@@ -72,15 +72,15 @@ public class ResourceLoadSpriteRenderer : NguiBinding
     {
         // The path is FilePath followed directly by the value, so FilePath needs its own trailing
         // slash. An asset that is not found loads null and clears the renderer's sprite.
-        Sprite extra = (Sprite)Resources.Load(FilePath + value, typeof(Sprite));
+        Sprite loadedSprite = (Sprite)Resources.Load(FilePath + value, typeof(Sprite));
         SpriteRenderer selfSprite = GetComponent<SpriteRenderer>();
 
         if (selfSprite != null)
         {
-            selfSprite.sprite = extra;
+            selfSprite.sprite = loadedSprite;
         }
 
-        extra = null;
+        loadedSprite = null;
 
         // The sweep repeats on every change of the bound value. The sprite just assigned is
         // referenced by the renderer, so it stays loaded.

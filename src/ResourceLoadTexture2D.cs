@@ -74,11 +74,11 @@ public class ResourceLoadTexture2D : NguiBinding
         // The load is untyped and then cast, so the asset at FilePath + value must be a Texture2D.
         // A missing asset yields null and clears the texture.
         Texture2D itemTexture2D = (Texture2D)Resources.Load(FilePath + value);
-        UITexture ui2dSprite = GetComponent<UITexture>();
+        UITexture uiTexture = GetComponent<UITexture>();
 
-        if (ui2dSprite != null)
+        if (uiTexture != null)
         {
-            ui2dSprite.mainTexture = itemTexture2D;
+            uiTexture.mainTexture = itemTexture2D;
         }
 
         itemTexture2D = null;

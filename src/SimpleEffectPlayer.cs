@@ -202,11 +202,11 @@ public class SimpleEffectPlayer : MonoBehaviour
 		{
 			return;
 		}
-		UnitTriggerReceiver urt = obj.transform.parent.GetComponent<UnitTriggerReceiver>();
+		UnitTriggerReceiver receiver = obj.transform.parent.GetComponent<UnitTriggerReceiver>();
 
-		if (urt != null)
+		if (receiver != null)
 		{
-			urt.Damaged(_dmgInfo);
+			receiver.Damaged(_dmgInfo);
 		}
 	}
 

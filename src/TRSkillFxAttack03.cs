@@ -22,8 +22,8 @@ public class TRSkillFxAttack03 : MonoBehaviour
 			{
 				// The int Random.Range leaves out the max, so each animator gets a Speed from 8 to
 				// 12. The collider animator stays at 10.
-				int index = UnityEngine.Random.Range(8, 13);
-				_animators[i].SetInteger("Speed", index);
+				int speed = UnityEngine.Random.Range(8, 13);
+				_animators[i].SetInteger("Speed", speed);
 			}
 		}
 

@@ -148,10 +148,10 @@ public class UnitHPMeterDisplay : MonoBehaviour
         lastPosition = TraceUnit.WorldPos;
 
         //計算準星要顯示的位置
-        Vector3 hleto2DPos = GetUnitPosition();
+        Vector3 unitWorldPos = GetUnitPosition();
         // Unit point goes world to screen through the unit's camera, then screen to world through
         // this UI's camera.
-        transform.position = displayCamera.ScreenToWorldPoint(targetDisplayCamera.WorldToScreenPoint(hleto2DPos));
+        transform.position = displayCamera.ScreenToWorldPoint(targetDisplayCamera.WorldToScreenPoint(unitWorldPos));
     }
 
     private Vector3 GetUnitPosition()

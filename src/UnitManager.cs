@@ -177,7 +177,7 @@ public class UnitManager : MonoBehaviour
     /// <returns>離前線相對比較近的位置</returns>
     private GridPos Get_Forward_Pos(ref List<GridPos> posList)
     {
-        int BaseColumn = 2;
+        int BaseRow = 2;
         // Starts at int.MaxValue so the first entry always replaces it. Ties on the smallest x go
         // to the row closest to row 2.
         GridPos data = new GridPos(int.MaxValue, int.MaxValue);
@@ -185,7 +185,7 @@ public class UnitManager : MonoBehaviour
         {
             if (gp.x < data.x)
                 data = gp;
-            else if (gp.x == data.x && Mathf.Abs(gp.y - BaseColumn) < Mathf.Abs(data.y - BaseColumn))
+            else if (gp.x == data.x && Mathf.Abs(gp.y - BaseRow) < Mathf.Abs(data.y - BaseRow))
                 data = gp;
         }
         // Removes the chosen entry from the caller's list. If the list is empty, the sentinel is
@@ -200,13 +200,13 @@ public class UnitManager : MonoBehaviour
     /// <returns>離後方相對比較近的位置</returns>
     private GridPos Get_Back_Pos(ref List<GridPos> posList)
     {
-        int BaseColumn = 2;
+        int BaseRow = 2;
         GridPos data = new GridPos(int.MinValue, int.MaxValue);
         foreach (GridPos gp in posList)
         {
             if (gp.x > data.x)
                 data = gp;
-            else if (gp.x == data.x && Mathf.Abs(gp.y - BaseColumn) < Mathf.Abs(data.y - BaseColumn))
+            else if (gp.x == data.x && Mathf.Abs(gp.y - BaseRow) < Mathf.Abs(data.y - BaseRow))
                 data = gp;
         }
         posList.Remove(data);

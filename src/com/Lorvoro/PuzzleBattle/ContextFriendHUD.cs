@@ -229,27 +229,27 @@ namespace com.Lorvoro.PuzzleBattle
 			{
 				int PetID = list[i].PetID;
 				// GetPetData is dereferenced without a check, so an unknown PetID throws here.
-				PetData Sprite = DataTableManager.GetPetData((ushort)PetID);
+				PetData petData = DataTableManager.GetPetData((ushort)PetID);
 				FriendItem item = new FriendItem();
 				item.HUDAtlas = HUDAtlas;
 				item.FriendID = list[i].FriendID;
 				item.FriendName = list[i].FriendName;
 				item.FriendLV = list[i].FriendLevel;
-				item.PetName = DataTableManager.GetString(Sprite.PetNAME);
-				item.PetTextureName = Sprite.PetTextureName;
+				item.PetName = DataTableManager.GetString(petData.PetNAME);
+				item.PetTextureName = petData.PetTextureName;
 				item.PetLV = list[i].PetLevel;
-				item.PetKind = Sprite.PetKind;
-				item.PetRare = Sprite.PetRare;
+				item.PetKind = petData.PetKind;
+				item.PetRare = petData.PetRare;
 				// A LeaderSkill of 0 means the pet has no leader skill. If the skill lookup
 				// returns null, the ability name and info stay unset.
-				if(Sprite.LeaderSkill == 0)
+				if(petData.LeaderSkill == 0)
 				{
 					item.PetAbilityName = DataTableManager.GetString(2153);
 					item.PetAbilityInfo = string.Empty;
 				}
 				else
 				{
-					Skill Skill = DataTableManager.GetSkillData(Sprite.LeaderSkill);
+					Skill Skill = DataTableManager.GetSkillData(petData.LeaderSkill);
 					if(Skill != null)
 					{
 						item.PetAbilityName = DataTableManager.GetString(Skill.SkillName);

@@ -1298,9 +1298,9 @@ namespace com.Lorvoro.PuzzleBattle
                 MaxLevel = pet.MaxLevel;
 				
 				// Shown as a whole percent; for example a ratio of 0.456 becomes "46%".
-				float femntExpRatio = GameFormula.PetExpRatioValue(PetA.PetRare, PetA.PetCurrentEXP, PetA.UserPetEnhanced);
+				float currentExpRatio = GameFormula.PetExpRatioValue(PetA.PetRare, PetA.PetCurrentEXP, PetA.UserPetEnhanced);
 
-				NowExpRatio = (Mathf.RoundToInt(femntExpRatio * 100)) + "%";
+				NowExpRatio = (Mathf.RoundToInt(currentExpRatio * 100)) + "%";
 				
 				NowHP = pet.PetHP;
 				
@@ -1337,13 +1337,13 @@ namespace com.Lorvoro.PuzzleBattle
 			{
 				MaxLevel = pet.MaxLevel;
 
-                float femntExpRatio = GameFormula.PetExpRatioValue(PetA.PetRare, PetA.PetCurrentEXP, PetA.UserPetEnhanced);
+                float currentExpRatio = GameFormula.PetExpRatioValue(PetA.PetRare, PetA.PetCurrentEXP, PetA.UserPetEnhanced);
 
-				NowExpRatio = (Mathf.RoundToInt(femntExpRatio * 100)) + "%";
+				NowExpRatio = (Mathf.RoundToInt(currentExpRatio * 100)) + "%";
 				
 				// The experience bar animation stops at this ratio; SkipClick jumps straight to
 				// it.
-				EndExpRatio = femntExpRatio;
+				EndExpRatio = currentExpRatio;
 			}
 		}
 		
@@ -1357,27 +1357,27 @@ namespace com.Lorvoro.PuzzleBattle
 			 PetData petData = DataTableManager.GetPetData((ushort)PetA.PetID);
 			
 			float f = DataTableManager.GetFormulaValue(petData.HPFormula, NowLevel);
-			float i = petData.HpInt;
+			float baseValue = petData.HpInt;
 			
 			if (x == 0)
 			{
-				NowHP = Mathf.CeilToInt(f * i);
+				NowHP = Mathf.CeilToInt(f * baseValue);
 			}
 			else
 			{
-				NextHP = Mathf.CeilToInt(f * i);
+				NextHP = Mathf.CeilToInt(f * baseValue);
 			}
 			
 			f = DataTableManager.GetFormulaValue(petData.AtkFormula, NowLevel);
-			i = petData.AtkInt;
+			baseValue = petData.AtkInt;
 			
 			if (x == 0)
 			{
-				NowATK = Mathf.CeilToInt(f * i);
+				NowATK = Mathf.CeilToInt(f * baseValue);
 			}
 			else
 			{
-				NextATK = Mathf.CeilToInt(f * i);
+				NextATK = Mathf.CeilToInt(f * baseValue);
 			}
 		}
 		

@@ -75,8 +75,8 @@ namespace com.Lorvoro.PuzzleBattle
             {
                 // Time left = (next recovery − last login) − real seconds since the last sync. For
                 // example, 300 s − 120 s gives 3:00.
-                TimeSpan ga_now = TimeSpan.FromSeconds(Time.realtimeSinceStartup - DatabaseManager.lastRealtimeSinceStartup);
-                TimeSpan result = TimeSpan.FromTicks((DatabaseManager.playerData.user_energy_next_recovery_time.Ticks - DatabaseManager.playerData.user_last_login_time.Ticks) - ga_now.Ticks);
+                TimeSpan sinceLastSync = TimeSpan.FromSeconds(Time.realtimeSinceStartup - DatabaseManager.lastRealtimeSinceStartup);
+                TimeSpan result = TimeSpan.FromTicks((DatabaseManager.playerData.user_energy_next_recovery_time.Ticks - DatabaseManager.playerData.user_last_login_time.Ticks) - sinceLastSync.Ticks);
 
                 // Past due: add one energy locally and move both recovery times forward by
                 // energy_base seconds. Only one point is added per frame, so a long gap is caught

@@ -121,24 +121,24 @@ namespace com.Lorvoro.PuzzleBattle
 			
 			String str =  string.Empty;
 			
-			TextAsset dataM = AssetBundleManager.Instance.GetAssetBundleMainAsset("json", "GUI_C", typeof(TextAsset)) 
+			TextAsset guiTextAsset = AssetBundleManager.Instance.GetAssetBundleMainAsset("json", "GUI_C", typeof(TextAsset)) 
 				as TextAsset;
-			if(dataM != null)
+			if(guiTextAsset != null)
 			{
-				JsonData UserData = JsonMapper.ToObject(dataM.text);
+				JsonData localizationRows = JsonMapper.ToObject(guiTextAsset.text);
 			
 				str += "KEY,Chinese,Japanese,English\n";
 				
-				for(int i = 0 ; i < UserData.Count ; i++)
+				for(int i = 0 ; i < localizationRows.Count ; i++)
 				{
 					// Fields are joined with commas and not quoted, so a comma inside a text
 					// shifts the columns.
 					str +=  
 						string.Format(@"{0},{1},{2},{3}" + "\n", 
-						              UserData[i]["KEY"].ToString(),
-						              UserData[i]["Chinese"].ToString(),
-						              UserData[i]["Japanese"].ToString(),
-						              UserData[i]["English"].ToString() );
+						              localizationRows[i]["KEY"].ToString(),
+						              localizationRows[i]["Chinese"].ToString(),
+						              localizationRows[i]["Japanese"].ToString(),
+						              localizationRows[i]["English"].ToString() );
 				                                                                           
 				}
 				

@@ -314,26 +314,26 @@ namespace com.Lorvoro.PuzzleBattle
 		{
 			if (Context != null)
 			{
-				PartyStageItem ss = null;
+				PartyStageItem seat = null;
 				
 				for (int i = 0; i < Context.StageBackpack.Count; i++)
 				{
 					if (Context.StageBackpack.GetItem(i).PetKind == item.PetKind)
 					{
-						ss = Context.StageBackpack.GetItem(i);
+						seat = Context.StageBackpack.GetItem(i);
 					}
 				}
 				
-				if (ss == null)
+				if (seat == null)
 				{
-					ss = new PartyStageItem();
-					ss.HUDAtlas = Context.HUDAtlas;
-					ss.PetKind = item.PetKind;
-					ss.PetInParty = true;
-					ss.PetIsLeader = false;
-					ss._OnClick += StageClick;
-					ss.PetIsSelect = false;
-					Context.StageBackpack.Add(ss);
+					seat = new PartyStageItem();
+					seat.HUDAtlas = Context.HUDAtlas;
+					seat.PetKind = item.PetKind;
+					seat.PetInParty = true;
+					seat.PetIsLeader = false;
+					seat._OnClick += StageClick;
+					seat.PetIsSelect = false;
+					Context.StageBackpack.Add(seat);
 				}
 				
 				//delete in party pointer
@@ -342,7 +342,7 @@ namespace com.Lorvoro.PuzzleBattle
 					PartyPetItem petItem = Context.PetBackpack.GetItem(i);
 					
 					//Party aniaml set outparty
-					if (petItem.ID == ss.ID)
+					if (petItem.ID == seat.ID)
 					{
 						petItem.PetInParty = false;
 						petItem.PetIsLeader = false;
@@ -354,7 +354,7 @@ namespace com.Lorvoro.PuzzleBattle
 						petItem.PetInParty = true;
 						// The new pet takes the leader flag from the seat it fills. Swapping out
 						// the leader keeps a leader on that seat.
-						petItem.PetIsLeader = ss.PetIsLeader;
+						petItem.PetIsLeader = seat.PetIsLeader;
 						
 						if (petItem.PetIsLeader)
 						{
@@ -364,17 +364,17 @@ namespace com.Lorvoro.PuzzleBattle
 				}
 				
 				//Party aniaml change 
-				ss.ID = item.ID;
-				ss.PetLV = item.PetLV;
-				ss.PetRare = item.PetRare;
-				ss.PetName = item.PetName;
-				ss.PetTextureName = item.PetTextureName;
-				ss.PetBookName = SpriteNameConst.ElementsPartyBook[item.PetKind];
+				seat.ID = item.ID;
+				seat.PetLV = item.PetLV;
+				seat.PetRare = item.PetRare;
+				seat.PetName = item.PetName;
+				seat.PetTextureName = item.PetTextureName;
+				seat.PetBookName = SpriteNameConst.ElementsPartyBook[item.PetKind];
 				item.PetInParty = true;
 				
 				// Seat number is element + 1; for example element 2 writes
 				// user_party_member_seat3.
-				Utility.SetPropValue(partyData, "user_party_member_seat" + (item.PetKind + 1), ss.ID);
+				Utility.SetPropValue(partyData, "user_party_member_seat" + (item.PetKind + 1), seat.ID);
 			}
 		}
 		
@@ -385,7 +385,7 @@ namespace com.Lorvoro.PuzzleBattle
 		{
 		    if (Context != null)
 			{
-				int petIsLeaderCount = 0;
+				int leaderPetID = 0;
 				
 				JSONObject param = new JSONObject(JSONObject.Type.OBJECT);
                 for (int i = 0; i < Context.StageBackpack.Count; i++)
@@ -394,9 +394,8 @@ namespace com.Lorvoro.PuzzleBattle
 
 					if (item.PetIsLeader)
 					{
-						// Holds the leader's pet ID, not a count. It stays 0 if no seat is marked
-						// leader.
-						petIsLeaderCount = item.ID;
+						// It stays 0 if no seat is marked leader.
+						leaderPetID = item.ID;
 					}
 					
 					// Seat numbers here come from the pet's element, as in SetPartyData.
@@ -408,7 +407,7 @@ namespace com.Lorvoro.PuzzleBattle
 				                         PlayerPrefs.GetString(PlayerPrefsMethod.USER_ID),
 				                         PlayerPrefs.GetString(PlayerPrefsMethod.USER_AUTHKEY),
 				                         partyData.user_party_no,
-				                         petIsLeaderCount,
+				                         leaderPetID,
 				                         Utility.ToApostrophesJSON(param));
 			}
 		}
@@ -436,11 +435,11 @@ namespace com.Lorvoro.PuzzleBattle
 			
 			if (Context != null)
 			{
-				JSONObject _u = new JSONObject(JSONObject.Type.OBJECT);
+				JSONObject partyJson = new JSONObject(JSONObject.Type.OBJECT);
 							
-				_u.AddField("user_party_id", partyData.user_party_id.ToString());
-				_u.AddField("user_party_no", partyData.user_party_no.ToString());
-				_u.AddField("user_party_type", partyData.user_party_type.ToString());
+				partyJson.AddField("user_party_id", partyData.user_party_id.ToString());
+				partyJson.AddField("user_party_no", partyData.user_party_no.ToString());
+				partyJson.AddField("user_party_type", partyData.user_party_type.ToString());
 				
 				for (int i = 0; i < Context.StageBackpack.Count; i++)
 				{
@@ -452,16 +451,16 @@ namespace com.Lorvoro.PuzzleBattle
 						// of leader made by drag and drop is stored.
 						partyData.user_party_master_id = item.ID;
 						
-						_u.AddField("user_party_master_id", item.ID.ToString());
+						partyJson.AddField("user_party_master_id", item.ID.ToString());
 					}
 
 					Utility.SetPropValue(partyData, "user_party_member_seat" + (item.PetKind + 1), item.ID);
 					
-                    _u.AddField("user_party_member_seat" + (item.PetKind + 1), item.ID.ToString());
+                    partyJson.AddField("user_party_member_seat" + (item.PetKind + 1), item.ID.ToString());
 				}
 				
 				// Saves the party only on the device; the server is updated only by SetUserParty.
-				DatabaseManager.playerData.AddParty(_u);
+				DatabaseManager.playerData.AddParty(partyJson);
 			}
 		}
 	}

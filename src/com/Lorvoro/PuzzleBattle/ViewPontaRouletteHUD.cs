@@ -255,17 +255,17 @@ namespace com.Lorvoro.PuzzleBattle
 				// RewardDetial is comma-separated. Types 4 and 6 hold "index,count", for example
 				// "12,3" gives index 12 and count 3. Other types hold just the count. A value
 				// outside the ushort range throws.
-				string[] splits2 = _rouletteDatas[i].RewardDetial.Split(",".ToCharArray());
+				string[] rewardDetailParts = _rouletteDatas[i].RewardDetial.Split(",".ToCharArray());
 				
 				if (_rouletteDatas[i].RewardType == 4 || _rouletteDatas[i].RewardType == 6) 
 				{
-					_prizeDatas[i]._prizeTableIndex = ushort.Parse(splits2[0]);
-					_prizeDatas[i]._prizeCount = ushort.Parse(splits2[1]);
+					_prizeDatas[i]._prizeTableIndex = ushort.Parse(rewardDetailParts[0]);
+					_prizeDatas[i]._prizeCount = ushort.Parse(rewardDetailParts[1]);
 				} 
 				else 
 				{
 					_prizeDatas[i]._prizeTableIndex = 0;
-					_prizeDatas[i]._prizeCount = ushort.Parse(splits2[0]);
+					_prizeDatas[i]._prizeCount = ushort.Parse(rewardDetailParts[0]);
 				}
 				
 				_prizeDatas[i]._prizeIconName = _rouletteDatas[i].RewardPname;

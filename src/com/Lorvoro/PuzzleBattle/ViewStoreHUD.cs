@@ -193,8 +193,8 @@ namespace com.Lorvoro.PuzzleBattle
                     if (pair.Value.item != string.Empty)
                     {
                         string[] itemArray = pair.Value.item.Split(',');
-                        ItemData id = DataTableManager.GetItemData(ushort.Parse(itemArray[0]));
-                        itemData.ItemIcon = id.ItemTextureName;
+                        ItemData itemRow = DataTableManager.GetItemData(ushort.Parse(itemArray[0]));
+                        itemData.ItemIcon = itemRow.ItemTextureName;
                         itemData.ItemNumber = string.Format("{0}", itemArray[1]);
                         itemData.ViewItem = itemData.ItemNumber == "0" ? false : true;
                     }
@@ -245,7 +245,7 @@ namespace com.Lorvoro.PuzzleBattle
             Debug.Log("ItemClick:"+item.ID);
             // The id is kept for BuyDefine, which runs later from the confirm box.
             commodity_id = item.ID;
-            string dummyTxt = string.Empty;
+            string confirmText = string.Empty;
 
             if(ViewFlag == 0)
             {
@@ -258,17 +258,17 @@ namespace com.Lorvoro.PuzzleBattle
                     case 1:
                         // Text ids 5033 and 5034 hold the coin and energy confirm messages. They
                         // are formatted with {0} as the price and {1} as the amount.
-                        dummyTxt = string.Format(DataTableManager.GetString((ushort)(5032+ViewFlag)), item.CommodityPrice, item.CommodityNumber);
+                        confirmText = string.Format(DataTableManager.GetString((ushort)(5032+ViewFlag)), item.CommodityPrice, item.CommodityNumber);
                         break;
                     case 2:
-                        dummyTxt = string.Format(DataTableManager.GetString((ushort)(5032 + ViewFlag)), item.CommodityPrice, item.CommodityNumber);
+                        confirmText = string.Format(DataTableManager.GetString((ushort)(5032 + ViewFlag)), item.CommodityPrice, item.CommodityNumber);
                         break;
                 }
 
                 MsgManager.Instance.ShowMsgBox(new MsgBoxData()
 
                 {
-                    Text = dummyTxt,
+                    Text = confirmText,
                     Type = 2,
                     ButtonDefine = BuyDefine,
                 });

@@ -71,11 +71,11 @@ namespace com.Lorvoro.PuzzleBattle
 			// Starts as an empty list, so a missing asset gives an empty list rather than null.
 			WebviewDatas = new List<WebviewData>();
 			
-			TextAsset dataM = AssetBundleManager.Instance.GetAssetBundleMainAsset("json", "Webview_C", typeof(TextAsset)) 
+			TextAsset webviewTextAsset = AssetBundleManager.Instance.GetAssetBundleMainAsset("json", "Webview_C", typeof(TextAsset)) 
 				as TextAsset;
-			if(dataM != null)
+			if(webviewTextAsset != null)
 			{
-				WebviewDatas = JsonMapper.ToObject<List<WebviewData>>(dataM.text);
+				WebviewDatas = JsonMapper.ToObject<List<WebviewData>>(webviewTextAsset.text);
 			}
 		}
 		
