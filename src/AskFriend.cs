@@ -153,8 +153,7 @@ public class AskFriend : MonoBehaviour {
 			elementName = "green";
 		}
 		
-		string spriteName = string.Format("ui_charactor{0}{1}_b",levelName,elementName);
-		return spriteName;
+		return string.Format("ui_charactor{0}{1}_b",levelName,elementName);
 	}
 	
 	public string GetPetElementForegroundNameByPetRare(byte petKind,byte petRare)
@@ -179,8 +178,7 @@ public class AskFriend : MonoBehaviour {
 			elementName = "green";
 		}
 		
-		string spriteName = string.Format("ui_charactor{0}{1}_a",levelName,elementName);
-		return spriteName;
+		return string.Format("ui_charactor{0}{1}_a",levelName,elementName);
 	}
 	
 	/// <summary>
@@ -207,8 +205,7 @@ public class AskFriend : MonoBehaviour {
 			elementName = "green";
 		}
 		
-		string spriteName = string.Format("ui_charge_{0}",elementName);
-		return spriteName;
+		return string.Format("ui_charge_{0}",elementName);
 	}
 	
 	

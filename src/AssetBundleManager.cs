@@ -825,7 +825,7 @@ public class AssetBundleManager : MonoBehaviour
                         line = sr.ReadLine();
                         if (line != null && line.StartsWith("BundleExtension:"))
                         {
-                            PatchLog.BundleExtension = Convert.ToString(line.Substring("BundleExtension:".Length));
+                            PatchLog.BundleExtension = line.Substring("BundleExtension:".Length);
                         }
                         else
                         {
@@ -835,7 +835,7 @@ public class AssetBundleManager : MonoBehaviour
                         line = sr.ReadLine();
                         if (line != null && line.StartsWith("DirectoryName:"))
                         {
-                            PatchLog.DirectoryName = Convert.ToString(line.Substring("DirectoryName:".Length));
+                            PatchLog.DirectoryName = line.Substring("DirectoryName:".Length);
                         }
                         else
                         {
@@ -845,7 +845,7 @@ public class AssetBundleManager : MonoBehaviour
                         line = sr.ReadLine();
                         if (line != null && line.StartsWith("MD5:"))
                         {
-                            PatchLog.MD5 = Convert.ToString(line.Substring("MD5:".Length));
+                            PatchLog.MD5 = line.Substring("MD5:".Length);
                         }
                         else
                         {

@@ -46,7 +46,7 @@ public class BattleInfo
   public void SetBattleItem(string data)
   {
     this._battleItem.Clear();
-    if (!(data != string.Empty))
+    if (data == string.Empty)
       return;
     string[] entries = data.Split(';');
     for (int index = 0; index < entries.Length; ++index)

@@ -24,11 +24,11 @@ public class BattleSkill
   {
     this.baseSkill = skill;
     this.petCaster = Caster;
-    if (Enum.IsDefined(typeof (BattleSkillTargetType), (object) this.baseSkill.castrange))
+    if (Enum.IsDefined(typeof (BattleSkillTargetType), this.baseSkill.castrange))
       this.TargetType = (BattleSkillTargetType) this.baseSkill.castrange;
     else
       this.TargetType = BattleSkillTargetType.None;
-    if (Enum.IsDefined(typeof (SkillEffectType), (object) this.baseSkill.castwhat))
+    if (Enum.IsDefined(typeof (SkillEffectType), this.baseSkill.castwhat))
       this.SkillType = (SkillEffectType) this.baseSkill.castwhat;
     else
       this.SkillType = SkillEffectType.None;

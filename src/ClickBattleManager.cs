@@ -1469,7 +1469,7 @@ public class ClickBattleManager : MonoBehaviour
         skillGO.transform.localPosition = Vector3.zero;
         skillGO.transform.localRotation = Quaternion.identity;
 
-        _leaderSkill = skillGO.AddComponent<LeaderSkill>() as LeaderSkill;
+        _leaderSkill = skillGO.AddComponent<LeaderSkill>();
         _leaderSkill.LeaderSkillID = _battleInfo.LeaderSkillID;
         _leaderSkill.Initialize();
     }
@@ -2085,9 +2085,7 @@ public class ClickBattleManager : MonoBehaviour
     {
         PlayFriendCastEffect(startPosition);
 
-        string SPIName = SPI_FX_Name;
-
-        SimpleEffectPlayer effect = GetSkillEffect(SPIName);
+        SimpleEffectPlayer effect = GetSkillEffect(SPI_FX_Name);
         
         float SPIFXSmallAddDelay = addDelayTime * 4;
         float addDelay = 0.3f;
@@ -2210,9 +2208,7 @@ public class ClickBattleManager : MonoBehaviour
         Vector3 centerPosition = uiPosition/pixelSizeAdjustment;
         Vector3 halfDisplay = new Vector3(Screen.width/2f, Screen.height/2f, 0);
         Vector3 screenPosition = centerPosition + halfDisplay;
-        Vector3 finalWorldPosition = Camera.main.ScreenToWorldPoint(screenPosition);
-
-        return finalWorldPosition;
+        return Camera.main.ScreenToWorldPoint(screenPosition);
     }
     
     //PetIndex = 0, 1, 2, 3 PetCastSkill

@@ -131,9 +131,9 @@ public class ClickBattleUI : MonoBehaviour
 	{
 		// Only indices 1 to 5 map to a background, e.g. 3 loads "Stage_03"; any other value keeps
 		// the current sprite.
-		if(((int) _stageNameIndex >= 1) && ((int) _stageNameIndex <= 5))
+		if((_stageNameIndex >= 1) && (_stageNameIndex <= 5))
 		{
-			string value = "Stage_0" +  ((int) _stageNameIndex).ToString();
+			string value = "Stage_0" +  _stageNameIndex.ToString();
 			LoadUI2DSprite(value);
 		}
 	}
@@ -503,7 +503,7 @@ public class ClickBattleUI : MonoBehaviour
 		if (chargeIndex >= 0 &&
 		    chargeIndex < playerSkillIcons.Length)
 		{
-			playerSkillIcons[chargeIndex].UpdateCharge((float)chargeAmount);
+			playerSkillIcons[chargeIndex].UpdateCharge(chargeAmount);
 		}
 	}
 
@@ -748,8 +748,7 @@ public class ClickBattleUI : MonoBehaviour
 
 		if (cam != null)
 		{
-			Vector3 tempViewPosition =  cam.WorldToViewportPoint(_uiBattleFunction.HPBar.transform.position);
-			return tempViewPosition;
+			return cam.WorldToViewportPoint(_uiBattleFunction.HPBar.transform.position);
 		}
 		return Vector3.zero;
 	}

@@ -438,8 +438,7 @@ public class DataTableManager : DataTableManagerBasic
             {
                 if (index < 8)
                 {
-                    PontaRouletteData temp = content.Value;
-                    datas[index] = temp;
+                    datas[index] = content.Value;
                     index++;
                 }
             }

@@ -189,15 +189,15 @@ public class ElementCube : MonoBehaviour
         this.gameObject.SetActive(true);
         IamSTOP = false;
         _rigidBody2D.isKinematic = false;
-        if ((bool)_detectBoundary)
+        if (_detectBoundary)
         {
             _detectBoundary.Reset();
         }
-        if ((bool)_wallTrigger)
+        if (_wallTrigger)
         {
             _wallTrigger.Reset();
         }
-        if((bool)_sprite)
+        if(_sprite)
         {
             _sprite.Reset();
         }
@@ -317,7 +317,7 @@ public class ElementCube : MonoBehaviour
 				}
 				_rigidBody2D.inertia = 0f;
 			}
-			if((bool)_wallTrigger)
+			if(_wallTrigger)
 			{
 				if(_wallTrigger._linkCube != null)
 				{
@@ -330,7 +330,7 @@ public class ElementCube : MonoBehaviour
         }
 		// Detection and sprite are reset even when no resume happened, for example when
 		// ColorCheckmate is set.
-		if ((bool)_detectBoundary)
+		if (_detectBoundary)
 		{
 			_detectBoundary.Reset();
 		}
@@ -343,7 +343,7 @@ public class ElementCube : MonoBehaviour
     //WallTrigger時間到後會玩這個
     private void TriggerOutStopMove()
     {
-        if ((bool)_wallTrigger)
+        if (_wallTrigger)
         {
             _wallTrigger.WallOn();
         }

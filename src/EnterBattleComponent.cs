@@ -11,7 +11,7 @@ public class EnterBattleComponent : MoveComponent {
 		if (!unit.CanMove ())
 			return true;
 		// Walks to EnterTargetPos, not BasePos. BasePos changes only once the unit arrives.
-		Vector3 targetpos = UnitManager.Get_GridWorldPos (EnterTargetPos, (int)unit.Size);
+		Vector3 targetpos = UnitManager.Get_GridWorldPos (EnterTargetPos, unit.Size);
 		if (unit.WorldPos != targetpos) {
 			unit.Direction =  (targetpos.x - unit.WorldPos.x > 0) ? 
 				eDirection.Right : (targetpos.x - unit.WorldPos.x < 0) ? 
@@ -33,7 +33,7 @@ public class EnterBattleComponent : MoveComponent {
 
 	public override ActionState State {
 		get {
-			if (unit.WorldPos != UnitManager.Get_GridWorldPos (EnterTargetPos, (int)unit.Size))
+			if (unit.WorldPos != UnitManager.Get_GridWorldPos (EnterTargetPos, unit.Size))
 				return ActionState.Busy;
 			else
 				return ActionState.Idle;

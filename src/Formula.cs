@@ -36,8 +36,7 @@ public static class Formula
       return 0.0f;
     // Curve from A at level 1 to B at level C with exponent D, rounded up, e.g. A 10, B 100, C 11,
     // D 1 at level 6 gives 55.
-    float f = Mathf.Ceil(data.A + (data.B - data.A) * Mathf.Pow((LV - 1.0f) / (data.C - 1.0f), data.D));
-    return f;
+    return Mathf.Ceil(data.A + (data.B - data.A) * Mathf.Pow((LV - 1.0f) / (data.C - 1.0f), data.D));
   }
 
   /// <summary>

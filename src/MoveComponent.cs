@@ -17,7 +17,7 @@ public class MoveComponent : ActionComponent
 		// Reports "moving" while the unit cannot move, so it is never taken as having arrived.
 		if (!unit.CanMove ())
 			return true;
-        Vector3 targetpos = UnitManager.Get_GridWorldPos(unit.BasePos, (int)unit.Size);
+        Vector3 targetpos = UnitManager.Get_GridWorldPos(unit.BasePos, unit.Size);
         if (unit.WorldPos != targetpos)
         {
             unit.Direction =  (targetpos.x - unit.WorldPos.x > 0) ? 
@@ -43,7 +43,7 @@ public class MoveComponent : ActionComponent
     {
         get
         {
-			if (unit.WorldPos != UnitManager.Get_GridWorldPos (unit.BasePos, (int)unit.Size))
+			if (unit.WorldPos != UnitManager.Get_GridWorldPos (unit.BasePos, unit.Size))
 				return ActionState.Busy;
 			else
             	return ActionState.Idle;

@@ -51,7 +51,7 @@ public class MoveForward : SimpleMoveComponent {
         //move to next
         if (UnitManager.Movable(unit, next))
         {
-            Vector3 targetpos = UnitManager.Get_GridWorldPos(next, (int)unit.Size);
+            Vector3 targetpos = UnitManager.Get_GridWorldPos(next, unit.Size);
             if (unit.WorldPos != targetpos)
             {
                 unit.Direction = (targetpos.x - unit.WorldPos.x > 0) ?

@@ -103,8 +103,7 @@ public class PetElementStyle : MonoBehaviour {
 			elementName = "green";
 		}
 		
-		string spriteName = string.Format("ui_charactor{0}{1}_b",levelName,elementName);
-		return spriteName;
+		return string.Format("ui_charactor{0}{1}_b",levelName,elementName);
 	}
 	
 	string GetPetElementForegroundNameByPetRare(byte petKind,byte petRare)
@@ -128,8 +127,7 @@ public class PetElementStyle : MonoBehaviour {
 			elementName = "green";
 		}
 		
-		string spriteName = string.Format("ui_charactor{0}{1}_a",levelName,elementName);
-		return spriteName;
+		return string.Format("ui_charactor{0}{1}_a",levelName,elementName);
 	}
 	
 	string GetPetLevelBackgroundNameByPetRare(byte petKind)
@@ -152,7 +150,6 @@ public class PetElementStyle : MonoBehaviour {
 			elementName = "green";
 		}
 		
-		string spriteName = string.Format("ui_charge_{0}",elementName);
-		return spriteName;
+		return string.Format("ui_charge_{0}",elementName);
 	}
 }

@@ -58,8 +58,7 @@ public class PlayerProgressBar : MonoBehaviour {
 	/// </summary>
 	public void AddProgressTween(float from,float to,float duration,float startDelay)
 	{
-		sProgressTweenValue progressValue = new sProgressTweenValue(from,to,duration,startDelay);
-		_progress.Enqueue(progressValue);
+		_progress.Enqueue(new sProgressTweenValue(from,to,duration,startDelay));
 	}
 	
 	public void PlayGrowUpTween()

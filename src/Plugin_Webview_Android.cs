@@ -83,8 +83,7 @@ public class Plugin_Webview_Android : Plugin_Webview
 			return -1;
 
 		_lstrCallFunc = "_CreateWebViewInstance";
-		int nRtn = _AndroidpluginObj.Call<int>(_lstrCallFunc , strHandleName);
-		return nRtn;
+		return _AndroidpluginObj.Call<int>(_lstrCallFunc , strHandleName);
 	
 	}
 
@@ -111,8 +110,7 @@ public class Plugin_Webview_Android : Plugin_Webview
 			return -1;
 
 		_lstrCallFunc = "_ChangeMarginAmounts";
-		int nRtn = _AndroidpluginObj.Call<int>(_lstrCallFunc, strHandleName, nLeftMargin, nTopMargin, nRightMargin, nBottomMargin);
-		return nRtn;
+		return _AndroidpluginObj.Call<int>(_lstrCallFunc, strHandleName, nLeftMargin, nTopMargin, nRightMargin, nBottomMargin);
 	}
 
 	public override int _RequestURL(string strHandleName, string strRequestURL)
@@ -122,8 +120,7 @@ public class Plugin_Webview_Android : Plugin_Webview
 			return -1;
 		}
 		_lstrCallFunc = "_RequestURL";
-		int nRtn = _AndroidpluginObj.Call<int>(_lstrCallFunc, strHandleName, strRequestURL);
-		return nRtn;	
+		return _AndroidpluginObj.Call<int>(_lstrCallFunc, strHandleName, strRequestURL);	
 	}
 
 	public override void _CloseHandle(string strHandleName)

@@ -75,7 +75,7 @@ class ResourceProviderDispatcher
 
     public bool IsConfigReady
     {
-        get { return (!(_fileServerGroup == null)); }
+        get { return _fileServerGroup != null; }
     }
 
 }

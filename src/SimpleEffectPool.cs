@@ -60,7 +60,7 @@ public class SimpleEffectPool : MonoBehaviour
 	{
 		if (Instance != null && Instance.pool.ContainsKey(pName))
 		{
-			List<SimpleEffectPlayer> list = Instance.pool[pName] as List<SimpleEffectPlayer>;
+			List<SimpleEffectPlayer> list = Instance.pool[pName];
 			if (list.Count > 0)
 			{
 				SimpleEffectPlayer p = list[0];

@@ -31,7 +31,7 @@ public class SimpleTeleportComponent : SimpleMoveComponent {
 	{
 		if (unit == null)
 			return false;
-		Vector3 targetpos = UnitManager.Get_GridWorldPos(unit.BasePos, (int)unit.Size);
+		Vector3 targetpos = UnitManager.Get_GridWorldPos(unit.BasePos, unit.Size);
 		if (unit.WorldPos != targetpos)
 		{
 			// The counter is zero only on the first frame of a move, so the unit hides once.
@@ -76,7 +76,7 @@ public class SimpleTeleportComponent : SimpleMoveComponent {
 			// With no target it reports Idle even while off its cell.
 			if (Target == GridPos.Null)
 				return ActionState.Idle;
-            if (unit.WorldPos != UnitManager.Get_GridWorldPos(unit.BasePos, (int)unit.Size))
+            if (unit.WorldPos != UnitManager.Get_GridWorldPos(unit.BasePos, unit.Size))
                 return ActionState.Busy;
 			else
 			   return ActionState.Idle;

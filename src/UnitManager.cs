@@ -1058,8 +1058,7 @@ public class UnitManager : MonoBehaviour
         {
             return new List<GridPos>();
         }
-        List<GridPos> data = Instance.BattleGridInfo.Get_RangeEmptyGrid(mode, pos, dir, range);
-        return data;
+        return Instance.BattleGridInfo.Get_RangeEmptyGrid(mode, pos, dir, range);
     }
     /// <summary>
     /// 取得指定格子範圍內，為空格的位置
@@ -1171,8 +1170,7 @@ public class UnitManager : MonoBehaviour
         {
             return false;
         }
-        bool data = Instance.BattleGridInfo.CheckInRange(mode, pos, dir, rangeSize, targetPos);
-        return data;
+        return Instance.BattleGridInfo.CheckInRange(mode, pos, dir, rangeSize, targetPos);
     }
     /// <summary>
     /// <para>檢查指定模式下，兩單位最接近的格子是否有在範圍內</para>
@@ -1309,8 +1307,7 @@ public class UnitManager : MonoBehaviour
         {
             return false;
         }
-        bool data = Instance.BattleGridInfo.CheckInArea(mode, pos, dir, areaSize, targetPos);
-        return data;
+        return Instance.BattleGridInfo.CheckInArea(mode, pos, dir, areaSize, targetPos);
     }
     public static bool CheckInArea(int mode, GridPos areaCenter, eDirection dir, int areaSize, Unit_Charactor targetUnit)
     {

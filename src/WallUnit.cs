@@ -39,7 +39,7 @@ public class WallUnit:Unit_Charactor
             base.Entity = value;
             if (value != null)
             {
-                value.transform.position = UnitManager.Get_GridWorldPos(BasePos, (int)Size);
+                value.transform.position = UnitManager.Get_GridWorldPos(BasePos, Size);
             }
         }
     }
@@ -53,7 +53,7 @@ public class WallUnit:Unit_Charactor
         set
         {
             base.BasePos = value;
-            WorldPos = UnitManager.Get_GridWorldPos(BasePos, (int)Size);
+            WorldPos = UnitManager.Get_GridWorldPos(BasePos, Size);
         }
     }
 

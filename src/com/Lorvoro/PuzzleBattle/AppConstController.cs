@@ -700,16 +700,15 @@ namespace com.Lorvoro.PuzzleBattle
     {
         public static float UserExpRatioValue(int Exp)
         {
-            float ratio = 0.0f;
             LVData lv_1 = GetUserBasicEXPValue(Exp);
             LVData lv_2 = GetUserRequireEXPValue(Exp);
             if (lv_1.lv == lv_2.lv)
             {
-                return ratio = 1;
+                return 1;
             }
             else
             {
-                return ratio = (Exp - lv_1.Player) / (float)(lv_2.Player - lv_1.Player);
+                return (Exp - lv_1.Player) / (float)(lv_2.Player - lv_1.Player);
             }
 
         }
@@ -914,11 +913,9 @@ namespace com.Lorvoro.PuzzleBattle
 
         public static int GetPetLevelUpNeedCoinValue(int Rare_A, int Level_A, int Rare_B, int Level_B)
         {
-            int cost = 0;
             PetRareData data_A = DataTableManager.GetPetRareData((ushort)Rare_A);
             PetRareData data_B = DataTableManager.GetPetRareData((ushort)Rare_B);
-            cost = data_A.EnhancePrice * Level_A + data_B.RarePrice * Level_B;
-            return cost;
+            return data_A.EnhancePrice * Level_A + data_B.RarePrice * Level_B;
         }
 
         public static int GetLVExp(int Rare, int Level)

@@ -327,7 +327,7 @@ namespace com.Lorvoro.PuzzleBattle
 			else if (UIManager.Instance._DestroyUI==EnumUI.PrimaryHUD)
 			{
 				UIManager.Instance.DestroyUI(EnumUI.AnimalInfoHUD);
-				UIManager.Instance.ShowUI(EnumUI.PetLevelUpHUD, true, new object[]{"OpenHUD",ID,(int)1});
+				UIManager.Instance.ShowUI(EnumUI.PetLevelUpHUD, true, new object[]{"OpenHUD",ID,1});
 			}
 			else
 			{
@@ -378,7 +378,7 @@ namespace com.Lorvoro.PuzzleBattle
 				break;
 			case 1:
 				UIManager.Instance.DestroyUI(EnumUI.AnimalInfoHUD);
-				UIManager.Instance.ShowUI(EnumUI.PetLevelUpHUD, true, new object[]{"OpenHUD",ID,(int)0});
+				UIManager.Instance.ShowUI(EnumUI.PetLevelUpHUD, true, new object[]{"OpenHUD",ID,0});
 				break;
 			case 2:
 				// Tells the screen that opened this panel about the new leader before the panel

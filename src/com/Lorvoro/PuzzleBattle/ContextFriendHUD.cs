@@ -53,7 +53,7 @@ namespace com.Lorvoro.PuzzleBattle
 		public Texture2D Background
 		{
 			get { return BackgroundProperty.GetValue(); }
-			set { BackgroundProperty.SetValue((Texture2D)value); }
+			set { BackgroundProperty.SetValue(value); }
 		}
 		
 		public Property<UIAtlas> HUDAtlasProperty
@@ -64,7 +64,7 @@ namespace com.Lorvoro.PuzzleBattle
 		public UIAtlas HUDAtlas
 		{
 			get { return HUDAtlasProperty.GetValue(); }
-			set { HUDAtlasProperty.SetValue((UIAtlas)value); }
+			set { HUDAtlasProperty.SetValue(value); }
 		}
 		
 		public Collection<FriendItem> Backpack
@@ -86,7 +86,7 @@ namespace com.Lorvoro.PuzzleBattle
 			get { return HUDFlagProperty.GetValue(); }
 			set 
 			{
-				HUDFlagProperty.SetValue((int)value);
+				HUDFlagProperty.SetValue(value);
 				switch(value)
 				{
 				case 0:
@@ -113,7 +113,7 @@ namespace com.Lorvoro.PuzzleBattle
 		public bool ViewSearchPanel
 		{
 			get { return ViewSearchPanelProperty.GetValue(); }
-			set { ViewSearchPanelProperty.SetValue((bool)value); }
+			set { ViewSearchPanelProperty.SetValue(value); }
 		}
 		
 		public Property<string> UserAccountProperty
@@ -124,7 +124,7 @@ namespace com.Lorvoro.PuzzleBattle
 		public string UserAccount
 		{
 			get { return UserAccountProperty.GetValue(); }
-			set { UserAccountProperty.SetValue((string)value); }
+			set { UserAccountProperty.SetValue(value); }
 		}
 		
 		public Property<string> SearchAccountProperty
@@ -135,7 +135,7 @@ namespace com.Lorvoro.PuzzleBattle
 		public string SearchAccount
 		{
 			get { return SearchAccountProperty.GetValue(); }
-			set { SearchAccountProperty.SetValue((string)value); }
+			set { SearchAccountProperty.SetValue(value); }
 		}
 		
 		public Property<int> InviteNumberProperty
@@ -146,7 +146,7 @@ namespace com.Lorvoro.PuzzleBattle
 		public int InviteNumber
 		{
 			get { return InviteNumberProperty.GetValue(); }
-			set { InviteNumberProperty.SetValue((int)value); }
+			set { InviteNumberProperty.SetValue(value); }
 		}
 		
 		public Property<int> FriendNumberProperty
@@ -157,7 +157,7 @@ namespace com.Lorvoro.PuzzleBattle
 		public int FriendNumber
 		{
 			get { return FriendNumberProperty.GetValue(); }
-			set { FriendNumberProperty.SetValue((int)value); }
+			set { FriendNumberProperty.SetValue(value); }
 		}
 		
 		/// <summary>

@@ -30,7 +30,7 @@ namespace com.Lorvoro.PuzzleBattle
 		public Texture2D Background
 		{
 			get { return BackgroundProperty.GetValue(); }
-			set { BackgroundProperty.SetValue((Texture2D)value); }
+			set { BackgroundProperty.SetValue(value); }
 		}
 		
 		public Collection<ItemItem> Backpack

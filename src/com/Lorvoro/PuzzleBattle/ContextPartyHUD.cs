@@ -450,7 +450,7 @@ namespace com.Lorvoro.PuzzleBattle
 			Debug.Log("RemovePetItem");
 			for(int i=0;i<PetBackpack.Count;i++)
 			{
-				PartyPetItem data = PetBackpack.GetItem(i) as PartyPetItem;
+				PartyPetItem data = PetBackpack.GetItem(i);
 				if(data.ID == UserPetID)
 				{
 					PetBackpack.Remove(i);

@@ -25,7 +25,7 @@ namespace com.Lorvoro.PuzzleBattle
             // from the patch server.
             Caching.CleanCache();
             AnimUnit.DefaultSetting = BattleSetting.AnimationSetting;
-            Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
             // The language is written on every launch, which overwrites any value saved earlier.
             PlayerPrefs.SetString(PlayerPrefsMethod.LANGUAGE, "Japanese");

@@ -91,8 +91,7 @@ namespace com.Lorvoro.PuzzleBattle
                     DatabaseManager.playerData.user_energy_recovery_time =
                         DatabaseManager.playerData.user_energy_recovery_time.Add(new TimeSpan(0, 0, DatabaseManager.playerData.energy_base));
 
-                    TimeSpan add = new TimeSpan(0, 0, DatabaseManager.playerData.energy_base);
-                    result = result.Add(add);
+                    result = result.Add(new TimeSpan(0, 0, DatabaseManager.playerData.energy_base));
                 }
 
                 // Minutes ignores whole hours, so a wait of 1:05:00 or more shows as "5:00".

@@ -79,7 +79,7 @@ namespace com.Lorvoro.PuzzleBattle
             }
             else
             {
-                UIManager.Instance.ShowUI(EnumUI.StoreHUD, false, (int)0); 
+                UIManager.Instance.ShowUI(EnumUI.StoreHUD, false, 0); 
             }
         }
 
@@ -117,19 +117,19 @@ namespace com.Lorvoro.PuzzleBattle
         /// </summary>
         private void SetOver20Succes(JSONObject data)
         {
-            UIManager.Instance.ShowUI(EnumUI.StoreHUD, false, (int)0);   
+            UIManager.Instance.ShowUI(EnumUI.StoreHUD, false, 0);   
         }
 
         public void BuyCoinClick()
         {
             Debug.Log("BuyDiamondClick");
-            UIManager.Instance.ShowUI(EnumUI.StoreHUD, false, (int)1);     
+            UIManager.Instance.ShowUI(EnumUI.StoreHUD, false, 1);     
         }
 
         public void BuyEnergyClick()
         {
             Debug.Log("BuyDiamondClick");
-            UIManager.Instance.ShowUI(EnumUI.StoreHUD, false, (int)2);
+            UIManager.Instance.ShowUI(EnumUI.StoreHUD, false, 2);
         }
 
         public void BuyItemClick()

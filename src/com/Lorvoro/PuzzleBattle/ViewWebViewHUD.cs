@@ -85,7 +85,6 @@ namespace com.Lorvoro.PuzzleBattle
 		/// </summary>
 		void InitWebView(){
 			
-			Camera uiCamera = this.uiCamera;
 			
 			
 			Vector3 TopLeftPoint = uiCamera.WorldToScreenPoint(magines[(int)PIVOT.TopLeft].position) ;
