@@ -15,7 +15,7 @@ public class BattleInfo
   private PetData _battleFriendData;
   public List<BattleInfo.ItemInfo> _battleItem;
   public eBattleState CurrentState;
-  public ushort[] LeaderSkillID = new ushort[4];
+  public ushort[] LeaderSkillID = new ushort[BattleSetting.TEAM_MEMBER_COUNT];
   public Pet[] teamPet = new Pet[5];
 
   public BattleInfo(ushort StageID, PartyData partyData, Friend battleFriend)

@@ -185,13 +185,13 @@ public static class BattleSetting
     {
         switch (type)
         {
-            case 0:
+            case INDEX_EARTH:
                 return "EarthBall";
-            case 1:
+            case INDEX_WATER:
                 return "WaterBall";
-            case 2:
+            case INDEX_FIRE:
                 return "FireBall";
-            case 3:
+            case INDEX_AIR:
                 return "AirBall";
             default:
                 return string.Empty;

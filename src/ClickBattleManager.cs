@@ -229,9 +229,9 @@ public class ClickBattleManager : MonoBehaviour
             ComboTotalSprites = ComboDisplayTween.GetComponentsInChildren<SpriteRenderer>(true);
         }
         
-        petInfo = new Pet[4];
-        _battlePets = new BattlePet[4];
-        playerSkills = new BattleSkill[4];
+        petInfo = new Pet[BattleSetting.TEAM_MEMBER_COUNT];
+        _battlePets = new BattlePet[BattleSetting.TEAM_MEMBER_COUNT];
+        playerSkills = new BattleSkill[BattleSetting.TEAM_MEMBER_COUNT];
 
         Number2DSprite[] numberSprites = GetComponentsInChildren<Number2DSprite>(true);
         if (numberSprites.Length > 0 && _numberSprites.Count > 0)
@@ -254,8 +254,8 @@ public class ClickBattleManager : MonoBehaviour
     {
         LoadUIFromResource();
         
-        UnitManager.LAYER_UNIT = 21;
-        UnitManager.LAYER_WALL = 23;
+        UnitManager.LAYER_UNIT = LayerSetting.UNIT;
+        UnitManager.LAYER_WALL = LayerSetting.WALL;
         UnitManager.Instance.IniGridInfo(unitGridStartPosition,
                                          battleFieldGridWidth,
                                          battleFieldGridHeight,
@@ -309,7 +309,7 @@ public class ClickBattleManager : MonoBehaviour
             _battleHUDManagerUI.transform.parent = _UIRoot.transform;
             _battleHUDManagerUI.transform.localPosition = Vector3.zero;
             _battleHUDManagerUI.transform.localScale = Vector3.one;
-            NGUITools.SetLayer(_battleHUDManagerUI.gameObject, 24);
+            NGUITools.SetLayer(_battleHUDManagerUI.gameObject, LayerSetting.HUDManger);
         }
 
         battleHUDManagerPrefab = null;
@@ -754,8 +754,8 @@ public class ClickBattleManager : MonoBehaviour
             _clickBattleUI.InitialCube();
         }
 
-        Vector3[] battlePetSkillHintPointArray = new Vector3[4];
-        for ( int i = 0; i < 4; i++)
+        Vector3[] battlePetSkillHintPointArray = new Vector3[BattleSetting.TEAM_MEMBER_COUNT];
+        for ( int i = 0; i < BattleSetting.TEAM_MEMBER_COUNT; i++)
         {
             // Pet index 0 to 3 matches the element cube type cast to int. HandleAttack and
             // FillSkillCharge use that same number to pick the pet.
@@ -797,7 +797,7 @@ public class ClickBattleManager : MonoBehaviour
 
         int maxProjectilePre = 3;
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < BattleSetting.TEAM_MEMBER_COUNT; i++)
         {
             for (int j = 0; j < maxProjectilePre; j++)
             {
@@ -811,7 +811,7 @@ public class ClickBattleManager : MonoBehaviour
 
         string skillName = string.Empty;
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < BattleSetting.TEAM_MEMBER_COUNT; i++)
         {
             if (playerSkills[i] != null)
             {
@@ -1426,7 +1426,7 @@ public class ClickBattleManager : MonoBehaviour
         // The maximum is zeroed first, so any durability write before the team is built clamps to
         // 0.
         WallMaxDurability = 0;
-        for (int i = 0; i < 4; i ++)
+        for (int i = 0; i < BattleSetting.TEAM_MEMBER_COUNT; i ++)
         {
             petInfo[i] = _battleInfo.teamPet[i]; 
         }

@@ -128,7 +128,7 @@ public class HUDManager : MonoBehaviour
     {
         // Every HUD widget goes on layer 24. uiCamera is looked up by that layer, so the camera
         // must render layer 24.
-        NGUITools.SetLayer(gameObject, 24);
+        NGUITools.SetLayer(gameObject, LayerSetting.HUDManger);
         InitialItems();
     }
 
@@ -788,7 +788,7 @@ public class HUDManager : MonoBehaviour
             MsgBoxData boxData = new MsgBoxData();
             boxData.Text = data.GetField("error").str;
             boxData.Time = 1.5f;
-            boxData.Type = 1;
+            boxData.Type = (int)MsgBoxData.TYPE.OK;
             MsgManager.Instance.ShowMsgBox(boxData);
         }
         // The dialog closes on any reply, whether it succeeded or not.

@@ -16,7 +16,7 @@ public class LeaveBattle : MonoBehaviour
 	private void Start()
 	{
 		// Puts this menu on render layer 24; the camera that draws that layer must include it.
-		NGUITools.SetLayer (this.gameObject, 24 );
+		NGUITools.SetLayer (this.gameObject, LayerSetting.HUDManger );
 	}
 	
 	public void ShowOption()

@@ -119,7 +119,7 @@ public class PlayerData
 			_wallLevel = value;
 			// Wall durability is recomputed from formula 2 on every level change and floored, so a
 			// formula result of 12.9 gives a bonus of 12.
-			WallDurabilityBonus = Mathf.FloorToInt ( DataTableManager.GetFormulaValue ( 2, _wallLevel ) );
+			WallDurabilityBonus = Mathf.FloorToInt ( DataTableManager.GetFormulaValue ( FormulaData.WALL_DURABILITY_LV_ID, _wallLevel ) );
 			SendValueChange ();
 		}
 	}

@@ -39,20 +39,20 @@ public class Tower
         switch(Type)
         {
             case TowerType.Damage:
-                Attack = (UInt16)(data.atk + DataTableManager.GetFormulaValue(5, LV));
-                HP = (UInt16)(data.hp + DataTableManager.GetFormulaValue(6, LV));
+                Attack = (UInt16)(data.atk + DataTableManager.GetFormulaValue(FormulaData.TOWER_ATTACK_ATKLV_ID, LV));
+                HP = (UInt16)(data.hp + DataTableManager.GetFormulaValue(FormulaData.TOWER_ATTACK_HPLV_ID, LV));
                 break;
             case TowerType.Defend:
-                Attack = (UInt16)(data.atk + DataTableManager.GetFormulaValue(3, LV));
-                HP = (UInt16)(data.hp + DataTableManager.GetFormulaValue(4, LV));
+                Attack = (UInt16)(data.atk + DataTableManager.GetFormulaValue(FormulaData.TOWER_BLOCK_ATKLV_ID, LV));
+                HP = (UInt16)(data.hp + DataTableManager.GetFormulaValue(FormulaData.TOWER_BLOCK_HPLV_ID, LV));
                 break;
             case TowerType.Ice:
-                Attack = (UInt16)(data.atk + DataTableManager.GetFormulaValue(7, LV));
-                HP = (UInt16)(data.hp + DataTableManager.GetFormulaValue(8, LV));
+                Attack = (UInt16)(data.atk + DataTableManager.GetFormulaValue(FormulaData.TOWER_ICE_ATKLV_ID, LV));
+                HP = (UInt16)(data.hp + DataTableManager.GetFormulaValue(FormulaData.TOWER_ICE_HPLV_ID, LV));
                 break;
             case TowerType.Heal:
-                Attack = (UInt16)(data.atk + DataTableManager.GetFormulaValue(9, LV));
-                HP = (UInt16)(data.hp + DataTableManager.GetFormulaValue(10, LV));
+                Attack = (UInt16)(data.atk + DataTableManager.GetFormulaValue(FormulaData.TOWER_HEAL_ATKLV_ID, LV));
+                HP = (UInt16)(data.hp + DataTableManager.GetFormulaValue(FormulaData.TOWER_HEAL_HPLV_ID, LV));
                 break;
         }
     }

@@ -103,13 +103,13 @@ public class UI_Battle_Function : MonoBehaviour
 
         if (WinEffect != null)
         {
-            NGUITools.SetLayer(WinEffect.gameObject, 24);
+            NGUITools.SetLayer(WinEffect.gameObject, LayerSetting.HUDManger);
             WinEffect.SetActive(false);
         }
 
         if (LoseEffect != null)
         {
-            NGUITools.SetLayer(LoseEffect.gameObject, 24);
+            NGUITools.SetLayer(LoseEffect.gameObject, LayerSetting.HUDManger);
             LoseEffect.SetActive(false);
         }
 

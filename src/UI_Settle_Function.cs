@@ -306,12 +306,12 @@ public class UI_Settle_Function : MonoBehaviour
             BattleInfo battleInfo = DatabaseManager.playerData.CurrentBattleInfo;
             // Pet slots are fixed at four; the loops below index them and index 4 of the style and
             // level arrays is the partner pet.
-            if (PetCharacter2DSprite.Length != 4)
+            if (PetCharacter2DSprite.Length != BattleSetting.TEAM_MEMBER_COUNT)
             {
                 return;
             }
             // 顯示戰鬥的寵物增加的經驗屬於隊伍單人的， 因此顯示自己上陣的寵物就好
-            for (ushort i = 0; i < Mathf.Min(battleInfo.teamPet.Length, 4); i++)
+            for (ushort i = 0; i < Mathf.Min(battleInfo.teamPet.Length, BattleSetting.TEAM_MEMBER_COUNT); i++)
             {
                 Pet petData = battleInfo.teamPet[i];
                 if (petData != null)
@@ -329,13 +329,13 @@ public class UI_Settle_Function : MonoBehaviour
             {
                 PetPartner2DSprite.sprite2D = LoadPet2DSprite(battleInfo.GetBattleFriendPetName());                
             }
-            if (_petElementStyles[4] != null)
+            if (_petElementStyles[BattleSetting.INDEX_FRIEND] != null)
             {
-                _petElementStyles[4].PetID = (ushort)battleInfo.GetBattleFriendPetID();
+                _petElementStyles[BattleSetting.INDEX_FRIEND].PetID = (ushort)battleInfo.GetBattleFriendPetID();
             }
-            if (PetLevelLabels[4] != null)
+            if (PetLevelLabels[BattleSetting.INDEX_FRIEND] != null)
             {
-                PetLevelLabels[4].text = string.Format("{0}", battleInfo.GetBattleFriendPetLv());
+                PetLevelLabels[BattleSetting.INDEX_FRIEND].text = string.Format("{0}", battleInfo.GetBattleFriendPetLv());
             }
             bool isFriend = false;
             if (isWin && _hudManager != null && _hudManager.BattleFriend != null)

@@ -309,7 +309,7 @@ namespace com.Lorvoro.PuzzleBattle
 			else
 			{
 				// The coin amount shown comes from rarity and level at the time of the click.
-				MsgManager.Instance.ShowMsgBox(new MsgBoxData(){Text = Localization.Get("AnimalInfo_6"),Type=2,ButtonDefine = SetUserParty , ShowItem = true , ItemTitle =  Localization.Get("AnimalInfo_7") , ItemIcon = "icon_coin" , ItemText = GameFormula.PetSellValue(PetRare,PetLevel).ToString()});
+				MsgManager.Instance.ShowMsgBox(new MsgBoxData(){Text = Localization.Get("AnimalInfo_6"),Type=(int)MsgBoxData.TYPE.OKCANCEL,ButtonDefine = SetUserParty , ShowItem = true , ItemTitle =  Localization.Get("AnimalInfo_7") , ItemIcon = "icon_coin" , ItemText = GameFormula.PetSellValue(PetRare,PetLevel).ToString()});
 			}
 		}
 
@@ -343,7 +343,7 @@ namespace com.Lorvoro.PuzzleBattle
 		{
 			Debug.Log("SetLeaderClick");
 			ButtonMode = 2;
-			MsgManager.Instance.ShowMsgBox(new MsgBoxData(){Text = DataTableManager.GetString(5054),Type=2,ButtonDefine = SetUserParty});
+			MsgManager.Instance.ShowMsgBox(new MsgBoxData(){Text = DataTableManager.GetString(5054),Type=(int)MsgBoxData.TYPE.OKCANCEL,ButtonDefine = SetUserParty});
 		}
 
 		/// <summary>

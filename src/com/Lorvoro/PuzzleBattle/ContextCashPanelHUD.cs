@@ -210,7 +210,7 @@ namespace com.Lorvoro.PuzzleBattle
                 MsgManager.Instance.ShowMsgBox(new MsgBoxData()
                 {
                     Text = DataTableManager.GetString(5060),
-                    Type = 2,
+                    Type = (int)MsgBoxData.TYPE.OKCANCEL,
                     DefineLabelText = Localization.Get("Store_6"),
                     CancelLabelText = Localization.Get("Store_7"),
                     ButtonDefine = OverTwentyClick,

@@ -357,7 +357,7 @@ namespace com.Lorvoro.PuzzleBattle
 			{
 				ApiType = 1;
 				FriendID = item.FriendID;
-				MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = DataTableManager.GetString(5007), Type = 2, ButtonDefine = DefineInviteFriend });
+				MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = DataTableManager.GetString(5007), Type = (int)MsgBoxData.TYPE.OKCANCEL, ButtonDefine = DefineInviteFriend });
 			}
 		}
 
@@ -366,7 +366,7 @@ namespace com.Lorvoro.PuzzleBattle
 			Debug.Log("DelectFriendClick");
 			ApiType = 2;
 			FriendID = item.FriendID;
-			MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = DataTableManager.GetString(5005), Type = 2, ButtonDefine = DefineDelectFriend });
+			MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = DataTableManager.GetString(5005), Type = (int)MsgBoxData.TYPE.OKCANCEL, ButtonDefine = DefineDelectFriend });
 		}
 
 		private void AgreeClick(FriendItem item)
@@ -374,7 +374,7 @@ namespace com.Lorvoro.PuzzleBattle
 			Debug.Log("AgreeClick");
 			ApiType = 3;
 			FriendID = item.FriendID;
-			MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = DataTableManager.GetString(5007), Type = 2, ButtonDefine = DefineAgree });
+			MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = DataTableManager.GetString(5007), Type = (int)MsgBoxData.TYPE.OKCANCEL, ButtonDefine = DefineAgree });
 		}
 		
 		private void DisagreeClick(FriendItem item)
@@ -382,7 +382,7 @@ namespace com.Lorvoro.PuzzleBattle
 			Debug.Log("DisAgreeClick");
 			ApiType = 4;
 			FriendID = item.FriendID;
-			MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = DataTableManager.GetString(5032), Type = 2, ButtonDefine = DefineDisagree });
+			MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = DataTableManager.GetString(5032), Type = (int)MsgBoxData.TYPE.OKCANCEL, ButtonDefine = DefineDisagree });
 		}
 
 		private void DefineAgree()

@@ -124,7 +124,7 @@ namespace com.Lorvoro.PuzzleBattle
 		{
 			Debug.Log("UseClick:" + item.ID);
 			user_item_id = item.ID;
-			MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = string.Format(DataTableManager.GetString(5043), item.ItemName) , Type = 2, ButtonDefine = UseItemDefine});
+			MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = string.Format(DataTableManager.GetString(5043), item.ItemName) , Type = (int)MsgBoxData.TYPE.OKCANCEL, ButtonDefine = UseItemDefine});
 		}		
 
 		private void UseItemDefine()

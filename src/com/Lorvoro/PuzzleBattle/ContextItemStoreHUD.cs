@@ -91,7 +91,7 @@ namespace com.Lorvoro.PuzzleBattle
 			}
 			commodity_id = item.ID;
 			int msg_number = item.CommoditySellType == 1 ? 5035 : 5059;
-			MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = string.Format(DataTableManager.GetString((ushort)msg_number), item.CommoditySellPrice, item.CommodityNumber, item.CommodityName) , Type = 2, ButtonDefine = BuyDefine});
+			MsgManager.Instance.ShowMsgBox(new MsgBoxData{ Text = string.Format(DataTableManager.GetString((ushort)msg_number), item.CommoditySellPrice, item.CommodityNumber, item.CommodityName) , Type = (int)MsgBoxData.TYPE.OKCANCEL, ButtonDefine = BuyDefine});
 		}
 
 		private void BuyDefine()

@@ -464,7 +464,7 @@ namespace com.Lorvoro.PuzzleBattle
 				// Type 2 is a confirm dialog. The transfer only runs when the player confirms.
 				MsgManager.Instance.ShowMsgBox(new MsgBoxData(){
 					Text = DataTableManager.GetString(5063),
-					Type = 2,
+					Type = (int)MsgBoxData.TYPE.OKCANCEL,
 					ButtonDefine = DefineInherit
 				});
 			}
@@ -546,7 +546,7 @@ namespace com.Lorvoro.PuzzleBattle
 				MsgManager.Instance.ShowMsgBox(
 					new MsgBoxData(){
 						Text = DataTableManager.GetString(5065),
-						Type = 2,
+						Type = (int)MsgBoxData.TYPE.OKCANCEL,
 						ButtonDefine = DefinePontaLogin,
 						ButtonCancel = RemovePonta,
 						ButtonClose = RemovePonta

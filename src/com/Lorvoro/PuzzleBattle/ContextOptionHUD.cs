@@ -459,7 +459,7 @@ namespace com.Lorvoro.PuzzleBattle
 					MsgManager.Instance.ShowMsgBox(new MsgBoxData()
 					                               {
 						Text = DataTableManager.GetString(5079),
-						Type = 2,
+						Type = (int)MsgBoxData.TYPE.OKCANCEL,
 						ButtonDefine = DefineModify,
 						ButtonCancel = CancelModify,
 					});

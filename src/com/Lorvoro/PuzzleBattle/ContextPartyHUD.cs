@@ -424,7 +424,7 @@ namespace com.Lorvoro.PuzzleBattle
 			{
 				if(petSortType == PetSortTpye.ByTime)
 				{
-					petSortType = (PetSortTpye)0;
+					petSortType = PetSortTpye.ByRare;
 				}
 				else
 				{

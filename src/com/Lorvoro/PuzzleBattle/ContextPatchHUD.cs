@@ -227,7 +227,7 @@ namespace com.Lorvoro.PuzzleBattle
 			MsgManager.Instance.ShowMsgBox(new MsgBoxData
 			{
 				Text = "通信エラー｡通信状態を確認してください｡",
-				Type = 1,
+				Type = (int)MsgBoxData.TYPE.OK,
 				DefineLabelText = "OK",
 				CancelLabelText = "キャンセル",
 				ButtonDefine = OnMessageDefine,
@@ -255,7 +255,7 @@ namespace com.Lorvoro.PuzzleBattle
 			MsgManager.Instance.ShowMsgBox(new MsgBoxData
 			{
 				Text = "通信エラー｡通信状態を確認してください｡",
-				Type = 1,
+				Type = (int)MsgBoxData.TYPE.OK,
 				DefineLabelText = "OK",
 				CancelLabelText = "キャンセル",
 				ButtonDefine = OnMessageDefine,
@@ -283,7 +283,7 @@ namespace com.Lorvoro.PuzzleBattle
 			MsgManager.Instance.ShowMsgBox(new MsgBoxData
 			{
 				Text = "通信エラー｡通信状態を確認してください｡",
-				Type = 1,
+				Type = (int)MsgBoxData.TYPE.OK,
 				DefineLabelText = "OK",
 				CancelLabelText = "キャンセル",
 				ButtonDefine = OnMessageDefine,

@@ -1140,7 +1140,7 @@ namespace com.Lorvoro.PuzzleBattle
 			{				
 				// Steps through the sort types and goes back to 0 after ByTime, which must stay
 				// the last value.
-				petSortType = (petSortType == PetSortTpye.ByTime) ? (PetSortTpye)0 : petSortType + 1;
+				petSortType = (petSortType == PetSortTpye.ByTime) ? PetSortTpye.ByRare : petSortType + 1;
 				
 				if (NowKind == -1)
 				{
@@ -1183,7 +1183,7 @@ namespace com.Lorvoro.PuzzleBattle
 				MsgManager.Instance.ShowMsgBox(new MsgBoxData() 
 				                                {
 					Text = DataTableManager.GetString(5002),
-					Type = 2,
+					Type = (int)MsgBoxData.TYPE.OKCANCEL,
 					ButtonDefine = ShowShop,
 					DefineLabelText = Localization.Get("Common_2")
 				});				

@@ -119,7 +119,7 @@ namespace com.Lorvoro.PuzzleBattle
             Debug.Log("CloseClick");
             MsgBoxData data = new MsgBoxData();
             data.Text = DataTableManager.GetString(5062);
-            data.Type = 2;
+            data.Type = (int)MsgBoxData.TYPE.OKCANCEL;
             // Unlinking starts only after the player confirms in the message box.
             data.ButtonDefine = DefineRemovePonta;
             MsgManager.Instance.ShowMsgBox(data);

@@ -195,7 +195,7 @@ namespace com.Lorvoro.PuzzleBattle
 			new MsgBoxData() 
 			{ 
 				Text = DataTableManager.GetString(5041),
-				Type = 2,
+				Type = (int)MsgBoxData.TYPE.OKCANCEL,
 				ButtonDefine = ApplicationQuit,
 			});
 		}

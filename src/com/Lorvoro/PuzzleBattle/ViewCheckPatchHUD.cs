@@ -23,7 +23,7 @@ namespace com.Lorvoro.PuzzleBattle
             MsgManager.Instance.ShowMsgBox(new MsgBoxData()
             {
                 Text = "通信エラー｡通信状態を確認してください｡",
-                Type = 1,
+                Type = (int)MsgBoxData.TYPE.OK,
                 DefineLabelText = "OK",
                 CancelLabelText = "キャンセル",
                 ButtonDefine = OnDefine,

@@ -170,7 +170,7 @@ namespace com.Lorvoro.PuzzleBattle
                 PlayerPrefs.SetFloat(PlayerPrefsMethod.STAGE_OFFSET_X, ViewCamera.localPosition.x);
                 PlayerPrefs.SetFloat(PlayerPrefsMethod.STAGE_OFFSET_Y, ViewCamera.localPosition.y);
             }
-            UIManager.Instance.SetViewData(EnumUI.CashPanelHUD, new object[] { "SetLayer", 5 });
+            UIManager.Instance.SetViewData(EnumUI.CashPanelHUD, new object[] { "SetLayer", LayerSetting.UI });
         }
 
         /// <summary>
