@@ -306,14 +306,7 @@ public class ResourceUpdater : MonoBehaviour
 
         while (!process.IsDone)
         {
-
             // The loop waits a frame each pass, whether or not a WWW exists.
-            if (process.WWWComponent == null)
-            {
-                yield return null;
-                continue;
-            }
-
             yield return null;
         }
 
