@@ -46,6 +46,8 @@ public class ClickBattleManager : MonoBehaviour
     private Pet[] petInfo;
     private BattlePet[] _battlePets;
     private FriendPet _friendPet;
+    // Where the helper's pet stands under the battle manager; effects take its depth.
+    private static readonly Vector3 FriendPetLocalPosition = new Vector3(2f, 2.6f, 20f);
     private Int32 _friendID;
 
     private PetTeam TeamInfo;
@@ -946,7 +948,7 @@ public class ClickBattleManager : MonoBehaviour
                 petSprite = sprite.AddComponent<FriendPet>();
                 petSprite.transform.parent = transform;
                 petSprite.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-                petSprite.transform.localPosition = new Vector3(2f, 2.6f, 20f);
+                petSprite.transform.localPosition = FriendPetLocalPosition;
 
                 if (petKind != -1)
                 {
@@ -2177,7 +2179,7 @@ public class ClickBattleManager : MonoBehaviour
                 }
 
                 Vector3 cubeCenterWorldPosition = CalculateWorldPositionFromCenter(objs[i].transform.localPosition);
-                cubeCenterWorldPosition.z = _friendPet != null ? _friendPet.transform.position.z : transform.TransformPoint(new Vector3(2f, 2.6f, 20f)).z;
+                cubeCenterWorldPosition.z = _friendPet != null ? _friendPet.transform.position.z : transform.TransformPoint(FriendPetLocalPosition).z;
                 effect.transform.position = cubeCenterWorldPosition;
                 effect.Duration = 1.3f;
                 effect.Play();
