@@ -108,6 +108,26 @@ public class BootTests
         }
     }
 
+    // A patch whose tips bundle holds no tips table still downloads the bundles and goes on to the login.
+    [Fact]
+    public void APatchWithoutItsTipsStillDownloadsTheBundles()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+        foreach (string file in Directory.GetFiles(Registrations.DataFolder(), "*", SearchOption.AllDirectories).Where(f => !f.Contains("PatchTips_C")))
+        {
+            string copy = Path.Combine(data, Path.GetRelativePath(Registrations.DataFolder(), file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        using (GameHarness game = new GameHarness(data))
+        {
+            game.Start();
+            Assert.True(game.InScene("LoginScene"));
+            Assert.Empty(Host.Exceptions);
+        }
+        Directory.Delete(data, true);
+    }
+
     // The last reply that holds the player (the main screen's list refreshes follow it).
     static JSONObject LastReply(GameHarness game)
     {

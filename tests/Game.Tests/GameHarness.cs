@@ -14,9 +14,9 @@ public sealed class GameHarness : IDisposable
     readonly string config;
     readonly IDisposable server;
 
-    public GameHarness()
+    public GameHarness(string data = null)
     {
-        string data = Registrations.DataFolder();
+        data = data ?? Registrations.DataFolder();
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;

@@ -302,7 +302,7 @@ namespace com.Lorvoro.PuzzleBattle
 
 			TextAsset tipsDB = AssetBundleManager.Instance.GetAssetBundleMainAsset("patch_tips", "PatchTips_C", typeof(TextAsset)) as TextAsset;
             
-			// If the tips data is missing, the main bundle download never starts from here.
+			// If the tips data is missing, no tips are shown, but the main bundle download still starts.
 			if(tipsDB != null)
 			{
                 TipsList = JsonMapper.ToObject<List<PatchTipsData>>(tipsDB.text);
@@ -310,9 +310,8 @@ namespace com.Lorvoro.PuzzleBattle
 				TipsNum = -1;
 				ViewPatchTips = true;
 				NextTips();
-				
-				AssetBundleManager.Instance.StartDownloadAssetBundleFile(false);
 			}
+			AssetBundleManager.Instance.StartDownloadAssetBundleFile(false);
 		}
 		#endregion
 		
