@@ -38,11 +38,11 @@ public class AudioControler : MonoBehaviour
 
 	public AudioClip[] clips = new AudioClip[0];
 
-	private static float _bgmVolume = 0;
-	private static float _seVolume = 0;
+	private static float _bgmVolume = 1;
+	private static float _seVolume = 1;
 	/// <summary>
 	/// The volume is kept in a static field, so it can be set before any instance exists; it is
-	/// pushed to the source only while an instance is live.
+	/// pushed to the source while an instance is live, and a new instance takes it in Awake.
 	/// </summary>
 	public static float BGMVolume{
 		get{
@@ -111,6 +111,8 @@ public class AudioControler : MonoBehaviour
 		SESource = se.AddComponent<AudioSource>();
 		se.transform.parent = transform;
 		se.transform.localPosition = Vector3.zero;
+		BGMSource.volume = _bgmVolume;
+		SESource.volume = _seVolume;
 	}
 
 	void Update()
