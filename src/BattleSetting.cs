@@ -159,7 +159,7 @@ public static class BattleSetting
         }
     }
 
-    public static string[] BrickObjectName = new string[] { "EarthBrick", "WaterBrick", "FireBrick", "WaterBrick", };
+    public static string[] BrickObjectName = new string[] { "EarthBrick", "WaterBrick", "FireBrick", "AirBrick", };
     public static AnimUnit.AnimatorSetting AnimationSetting =
         new AnimUnit.AnimatorSetting(AnimUnit.AnimatorSetting.UnitPivot.Bottom,
             "Idle", "Walk", "MoveSpeed",
