@@ -174,19 +174,23 @@ public static class HelpTools
 		return null;
 	}
 
-	public static void RemoveNullAction( this Delegate del)
+	/// <summary>
+	/// A delegate cannot change in place: the caller keeps the returned one.
+	/// </summary>
+	public static Delegate RemoveNullAction( this Delegate del)
 	{
 		if (del == null)
 		{
-			return;
+			return null;
 		}
 		Delegate[] dels =del.GetInvocationList();
 		foreach (var item in dels)
 		{
 			if(item.Target != null && item.Target.Equals(null))
 			{
-				Delegate.Remove(del, item);
+				del = Delegate.Remove(del, item);
 			}
 		}
+		return del;
 	}
 }
