@@ -112,10 +112,10 @@ public class BootTests
     [Fact]
     public void APatchWithoutItsTipsStillDownloadsTheBundles()
     {
-        string data = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
-        foreach (string file in Directory.GetFiles(Registrations.DataFolder(), "*", SearchOption.AllDirectories).Where(f => !f.Contains("PatchTips_C")))
+        string source = Registrations.DataFolder(), data = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories).Where(f => !f.Contains("PatchTips_C")))
         {
-            string copy = Path.Combine(data, Path.GetRelativePath(Registrations.DataFolder(), file));
+            string copy = Path.Combine(data, Path.GetRelativePath(source, file));
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Copy(file, copy);
         }
